@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+
+namespace PerfilApi.Domain.Model.VeiculosV2
+{
+    public partial class VeiculoModeloModel
+    {
+        /// <summary>
+        /// Model entry from the JSON payload, with name and code.
+        /// </summary>
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("code")]
+        public string Code { get; set; }
+    }
+
+}

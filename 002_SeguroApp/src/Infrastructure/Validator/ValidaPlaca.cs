@@ -1,0 +1,19 @@
+using System;
+
+namespace SeguroApp.Infrastructure.Validator
+{
+    public class ValidaPlaca
+    {
+        /// <summary>
+        /// True only for a non-empty string of exactly 8 characters; the characters themselves are
+        /// not checked.
+        /// </summary>
+        public static bool IsValid(String cep)
+        {
+            if (!String.IsNullOrEmpty(cep) && cep?.Length == 8)
+                return true;
+            else
+                return false;
+        }
+    }
+}
