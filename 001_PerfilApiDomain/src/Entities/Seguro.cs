@@ -1,4 +1,3 @@
-using PerfilApi.Domain.Constants;
 using PerfilApi.Domain.Entities.Enums;
 using PerfilApi.Domain.Model;
 using System;

@@ -8,6 +8,7 @@ namespace PerfilApi.Domain.Entities.Enums
         Carro = 1,
         Moto = 2,
         Caminhao = 3,
-        Bike = 4
+        Bike = 4,
+        Onibus = 5
     }
 }

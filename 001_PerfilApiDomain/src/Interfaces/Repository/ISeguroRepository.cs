@@ -2,6 +2,7 @@ using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
 using System;
 using System.Threading.Tasks;
+using Seguro = PerfilApi.Domain.Entities.Seguro;
 
 namespace PerfilApi.Domain.Interfaces.Repository
 {

@@ -2,6 +2,7 @@ using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model.HttpResponses;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using VeiculoAno = PerfilApi.Domain.Model.HttpResponses.VeiculoAno;
 
 namespace PerfilApi.Domain.Interfaces.Services
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace SeguroApp.Infrastructure.Validator
+namespace PerfilApi.Domain.Validator
 {
     public class ValidaPlaca
     {
