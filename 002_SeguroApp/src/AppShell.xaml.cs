@@ -1,16 +1,14 @@
 using Microsoft.AppCenter.Analytics;
-using SeguroApp.Services.Signalr;
 using SeguroApp.Views;
 using SeguroApp.Views.Pages;
 using SeguroApp.Views.Questions;
 using System;
 using System.Reactive.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using SeguroApp.CustomViews;
 using SeguroApp.Services.Interfaces;
 using LiteDB;
-using SeguroApp.Model;
 
 namespace SeguroApp
 {

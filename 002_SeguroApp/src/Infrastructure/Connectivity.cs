@@ -1,6 +1,5 @@
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
-using static SeguroApp.Infrastructure.Helpers;
 
 namespace SeguroApp.Infrastructure
 {

@@ -19,7 +19,7 @@ namespace SeguroApp.Infrastructure
                 {
                     // Index 4 has to exist. A URL with fewer than five parts throws
                     // IndexOutOfRangeException here.
-                    long.TryParse(UrlParameterFromWebCalling.Split(@"/")[4], out id);
+                    long.TryParse(UrlParameterFromWebCalling.Split('/')[4], out id);
                 }
                 return id;
             }
@@ -34,7 +34,7 @@ namespace SeguroApp.Infrastructure
                 if (!string.IsNullOrEmpty(UrlParameterFromWebCalling))
                 {
                     // Index 5 has to exist, so the URL needs at least six "/"-separated parts.
-                    Guid.TryParse(UrlParameterFromWebCalling.Split(@"/")[5], out guid);
+                    Guid.TryParse(UrlParameterFromWebCalling.Split('/')[5], out guid);
                 }
                 return guid;
             }

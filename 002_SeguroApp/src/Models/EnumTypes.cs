@@ -33,6 +33,18 @@ namespace SeguroApp.Models
     }
 
     /// <summary>
+    /// Payment methods, numbered as the keys of Cotacao.FormasPagamentoPadrao and the checkout's
+    /// payment keys ("1" credit card ... "4" Porto card).
+    /// </summary>
+    public enum FormaPagamentoEnum
+    {
+        Credito = 1,
+        Boleto = 2,
+        Debito = 3,
+        PortoBank = 4
+    }
+
+    /// <summary>
     /// Variants for an A/B test.
     /// </summary>
     public enum TesteAB

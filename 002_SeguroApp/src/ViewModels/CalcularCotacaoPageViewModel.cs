@@ -80,6 +80,7 @@ namespace SeguroApp.ViewModels
 
         public ICommand VerResultadosCommand { get; set; }
         public ICommand VisualizarDepoisCommand { get; set; }
+        public ICommand RelatarProblemaCommand { get; set; }
 
         /// <summary>
         /// Id and Chave are copied from the profile once. Later changes to the profile do not reach
@@ -94,6 +95,14 @@ namespace SeguroApp.ViewModels
 
             VerResultadosCommand = new Command(async () => await VerResultados());
             VisualizarDepoisCommand = new Command(async () => await VisualizarDepois());
+            RelatarProblemaCommand = new Command(async () => await RelatarProblema());
+        }
+
+        private async Task RelatarProblema()
+        {
+            DependencyService.Get<IAnalyticsService>().TrackInfo("Clicou para Relatar um problema.");
+            string textoRelatar = $@"Olá, {Environment.NewLine}Estou com problemas em minha cotação.";
+            await Xamarin.Essentials.Launcher.OpenAsync(new Uri($"https://profile-service.example/api/GetWhatsApp?code=YOUR_FUNCTION_KEY&texto={textoRelatar}"));
         }
 
         internal async Task<bool> CheckCotacaoOnLine()

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
 using PerfilApi.Domain.Model.HttpResponses;
-using SeguroApp.Enums;
 using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services;
@@ -15,13 +14,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
-using SeguroApp.Styles;
 using System.Collections.Generic;
 using System.Linq;
-using PerfilApi.Domain.Enums;
-using SeguroApp.Views.Popups;
-using SeguroApp.ViewModels.Popups;
-using SeguroApp.Util.Constants;
 using Xamarin.Forms.PlatformConfiguration;
 
 namespace SeguroApp.ViewModels
@@ -476,19 +470,7 @@ namespace SeguroApp.ViewModels
 
         internal async Task<bool> CheckCotacaoOnLine()
         {
-            try
-            {
-                // Any entry with the value "SIM" turns online quoting on. An empty list or a
-                // failure counts as off.
-                var conf = await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("cotacao-online", true);
-
-                return conf.Any(x => x.Value == "SIM");
-            }
-            catch (Exception ex)
-            {
-                DependencyService.Get<IErrorService>().TrackError(ex, "Erro CheckCotacaoOnLine");
-                return false;
-            }
+            return await FeatureToggle.CheckCotacaoOnLine();
         }
 
         internal async Task ConectarHubCotacao()

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using PerfilApi.Domain.Entities;
 using SeguroApp.Infrastructure;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.ViewModels.Validations;
 using PerfilApi.Domain.Validator;
 using SeguroApp.DataStore.Interfaces;
 using System.Linq;

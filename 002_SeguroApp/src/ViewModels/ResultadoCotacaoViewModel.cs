@@ -4,7 +4,6 @@ using SeguroApp.Infrastructure.Extensions;
 using SeguroApp.Models;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.Views;
-using SeguroApp.Views.Cotacoes.V3;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

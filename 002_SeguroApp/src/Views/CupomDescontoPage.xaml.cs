@@ -13,10 +13,15 @@ namespace SeguroApp.Views
     public partial class CupomDescontoPage : ContentPage
     {
         /// <summary>
-        /// Never assigned in this file, so OnAppearing depends on it being set elsewhere before the
-        /// page appears.
+        /// Set in the constructor and also used as the BindingContext.
         /// </summary>
         private CupomDescontoViewModel _viewModel;
+
+        public CupomDescontoPage()
+        {
+            InitializeComponent();
+            BindingContext = _viewModel = new CupomDescontoViewModel(Navigation);
+        }
         
         /// <summary>
         /// Plays the button effect before popping so the feedback is visible; the analytics event
@@ -24,7 +29,7 @@ namespace SeguroApp.Views
         /// </summary>
         private async void Voltar_Tapped(object sender, EventArgs e)
         {
-            await back_button.ButtonEffect();
+            await BaseAnimation.ButtonEffect(back_button);
             await Navigation.PopModalAsync();
 
             DependencyService.Get<IAnalyticsService>().TrackInfo("Clicou Voltar", new Dictionary<string, string>()

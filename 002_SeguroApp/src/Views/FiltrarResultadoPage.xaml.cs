@@ -1,7 +1,5 @@
 using Lottie.Forms;
-using SeguroApp.Controllers;
 using SeguroApp.DataStore.Interfaces;
-using SeguroApp.Domain.Validador;
 using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Controls;
 using SeguroApp.Models;

@@ -6,11 +6,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using SeguroApp.Views.Formularios;
-using SeguroApp.Utils;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Services.Implementations;
 
 namespace SeguroApp.Views
 {

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Telephony;
 using SeguroApp.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SeguroApp.Droid.DependencyServices.DeviceInformation))]
 namespace SeguroApp.Droid.DependencyServices
 {
     public class DeviceInformation : IDeviceInformation

@@ -3,6 +3,7 @@ using Android.OS;
 using Firebase.Analytics;
 using SeguroApp.Infrastructure.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SeguroApp.Droid.DependencyServices.EventTrackerDroid))]
 namespace SeguroApp.Droid.DependencyServices
 {
     public class EventTrackerDroid : IEventTracker

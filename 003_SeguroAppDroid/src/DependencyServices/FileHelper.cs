@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Android.OS;
 using SeguroApp.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SeguroApp.Droid.DependencyServices.FileHelper))]
 namespace SeguroApp.Droid.DependencyServices
 {
     public class FileHelper : IFileHelper

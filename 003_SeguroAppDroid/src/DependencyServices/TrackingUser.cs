@@ -2,6 +2,7 @@ using System;
 using Com.UXCam;
 using SeguroApp.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SeguroApp.Droid.DependencyServices.TrackingUser))]
 namespace SeguroApp.Droid.DependencyServices
 {
     public class TrackingUser : ITrackingUser

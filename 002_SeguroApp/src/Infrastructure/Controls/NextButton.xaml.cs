@@ -20,6 +20,11 @@ namespace SeguroApp.Infrastructure.Controls
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(NextButton));
 
+        public NextButton()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Enabled uses a blue background with white text, disabled uses grey, and the frame's
         /// IsEnabled is set to the same value.

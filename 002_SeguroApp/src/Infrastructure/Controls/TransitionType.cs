@@ -13,6 +13,14 @@ namespace SeguroApp.Infrastructure.Controls
         SlideFromLeft,
         SlideFromRight,
         SlideFromTop,
-        SlideFromBottom
+        SlideFromBottom,
+        Vertical,
+        VerticalPath,
+        DrillIn,
+        DrillInPath,
+        SlideRight,
+        NavPagePath,
+        SlideRightFadeOut,
+        SlideRightFadeOutPath
     }
 }

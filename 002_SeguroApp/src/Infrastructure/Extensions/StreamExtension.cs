@@ -9,7 +9,7 @@ namespace SeguroApp.Infrastructure.Extensions
         /// Reads from position 0 when the stream is seekable and restores the caller's position
         /// afterwards; a non-seekable stream is read from its current position.
         /// </summary>
-        public static byte[] ConvertToByteArray(Stream stream)
+        public static byte[] ConvertToByteArray(this Stream stream)
         {
             long originalPosition = 0;
 

@@ -14,18 +14,14 @@ namespace SeguroApp.Infrastructure.Renderers
         /// <summary>
         /// Defaults to "", which means no mask.
         /// </summary>
-        public static readonly BindableProperty MaskProperty = BindableProperty.Create("Mask", typeof(string), typeof(CustomEntry), "", BindingMode.OneWay);
+        public static readonly BindableProperty MaskProperty = BindableProperty.Create("Mask", typeof(string), typeof(CustomEntry), "", BindingMode.OneWay, propertyChanged: (b, o, n) => ((CustomEntry)b).SetPositions());
 
         public string Mask
         {
             get => GetValue(MaskProperty).ToString();
-            set
-            {
-                SetValue(MaskProperty, value);
-                // The literal positions are rebuilt only through this setter; setting MaskProperty
-                // directly leaves _positions unchanged.
-                SetPositions();
-            }
+            // The literal positions are rebuilt by MaskProperty's propertyChanged, so a bound Mask
+            // takes effect too.
+            set => SetValue(MaskProperty, value);
         }
 
         public CustomEntry()
@@ -33,6 +29,7 @@ namespace SeguroApp.Infrastructure.Renderers
             // Requires Application.Current.MainPage to exist when the control is constructed.
             this.WidthRequest = Xamarin.Forms.Application.Current.MainPage.Width;
             this.HorizontalTextAlignment = TextAlignment.Center;
+            TextChanged += OnEntryTextChanged;
         }
 
         private void SetPositions()
@@ -59,8 +56,7 @@ namespace SeguroApp.Infrastructure.Renderers
         }
 
         /// <summary>
-        /// No subscription to TextChanged appears here, so this handler runs only if it is wired up
-        /// elsewhere.
+        /// Subscribed in the constructor, so the mask is applied whenever Text changes.
         /// </summary>
         private void OnEntryTextChanged(object sender, TextChangedEventArgs args)
         {

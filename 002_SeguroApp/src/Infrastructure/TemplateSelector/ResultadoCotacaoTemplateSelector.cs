@@ -25,7 +25,7 @@ namespace SeguroApp.Infrastructure.TemplateSelector
             
             // Relampago offers take priority over the renewal flags; expiry is checked against UTC
             // now, and a deadline equal to now counts as expired.
-            if (cotacao.TipoCotacao == TipoCotacao.Relampago)
+            if (cotacao.TipoCotacao == TipoCotacao.OfertaRelampago)
             {
                 if (cotacao.DataExpiracao > Clock.UtcNow())
                 {

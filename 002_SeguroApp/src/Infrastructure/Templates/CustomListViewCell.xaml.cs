@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SeguroApp.Infrastructure.Templates
 {
-    [XamlFilePath("Infrastructure/Templates/CustomListViewCell.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomListViewCell : ViewCell
     {

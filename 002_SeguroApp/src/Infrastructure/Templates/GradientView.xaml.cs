@@ -5,13 +5,17 @@ using Xamarin.Forms.Xaml;
 
 namespace SeguroApp.Infrastructure.Templates
 {
-    [XamlFilePath("Infrastructure/Templates/GradientView.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GradientView : ContentView
     {
         public Color StartColor { get; set; }
         public Color EndColor { get; set; }
         public bool Horizontal { get; set; }
+
+        public GradientView()
+        {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Repaints the whole surface each time, so a changed colour or direction shows only after

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SeguroApp.Infrastructure.Templates
 {
-    [XamlFilePath("Infrastructure/Templates/InformarApoliceDataTemplate.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InformarApoliceDataTemplate : ContentView
     {

@@ -1,6 +1,11 @@
 using PerfilApi.Domain.DTO;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
+using Segurado = PerfilApi.Domain.Entities.Segurado;
+using Seguro = PerfilApi.Domain.Entities.Seguro;
+using SeguroRenovacao = PerfilApi.Domain.Entities.SeguroRenovacao;
+using VeiculoSegurado = PerfilApi.Domain.Entities.VeiculoSegurado;
 using PerfilApi.Domain.Model.HttpResponses;
 
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using Newtonsoft.Json;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
-using SeguroApp.Application.Collections;
 using SeguroApp.DataStore.Interfaces;
 using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Base;

@@ -2,6 +2,8 @@ using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Entities.Enums;
 using PerfilApi.Domain.Extensions;
 using PerfilApi.Domain.Model;
+using Cotacao = PerfilApi.Domain.Model.Cotacao;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
 using PerfilApi.Domain.Validator;
 using SeguroApp.DataStore.Interfaces;
 using SeguroApp.Infrastructure;
@@ -217,13 +219,13 @@ namespace SeguroApp.ViewModels.Formularios
             TipoCartao = tipoCartao;
             switch (tipoCartao)
             {
-                case PerfilApi.Domain.Entities.Enums.TipoCartao.VISA:
+                case PerfilApi.Domain.Entities.Enums.TipoCartao.Visa:
                     Task.Run(() => SendMetricaConversao("Selecionou Banceira Visa"));
                     break;
-                case PerfilApi.Domain.Entities.Enums.TipoCartao.MASTER:
+                case PerfilApi.Domain.Entities.Enums.TipoCartao.Master:
                     Task.Run(() => SendMetricaConversao("Selecionou Banceira Master"));
                     break;
-                case PerfilApi.Domain.Entities.Enums.TipoCartao.ELO:
+                case PerfilApi.Domain.Entities.Enums.TipoCartao.Elo:
                     Task.Run(() => SendMetricaConversao("Selecionou Banceira Elo"));
                     break;
             }
@@ -564,7 +566,7 @@ namespace SeguroApp.ViewModels.Formularios
             set
             {
                 SetProperty(ref cpfTitular, value);
-                IsEnabled = IsEnderecoPreenchido;
+                IsEnabled = IsDebitoValid;
             }
         }
 

@@ -2,6 +2,8 @@ using Plugin.Connectivity;
 using Plugin.Media;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
+using Cotacao = PerfilApi.Domain.Model.Cotacao;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
 using SeguroApp.DataStore.Interfaces;
 using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Extensions;

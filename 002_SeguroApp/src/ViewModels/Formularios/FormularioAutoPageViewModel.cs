@@ -4,8 +4,9 @@ using PerfilApi.Domain.DTO;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Extensions;
 using PerfilApi.Domain.Model;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
+using Usuario = PerfilApi.Domain.Entities.Usuario;
 using PerfilApi.Domain.Model.HttpResponses;
-using PerfilApi.Domain.Model.Versao;
 using SeguroApp.DataStore.Interfaces;
 using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Interfaces;
@@ -22,9 +23,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using EstadoCivil = PerfilApi.Domain.Entities.Enums.EstadoCivil;
-using Genero = PerfilApi.Domain.Entities.Enums.Genero;
-using Uso = PerfilApi.Domain.Entities.Enums.Uso;
 using TipoVeiculo = PerfilApi.Domain.Entities.Enums.TipoVeiculo;
 using TipoPlataforma = PerfilApi.Domain.Entities.Enums.TipoPlataforma;
 
@@ -794,7 +792,7 @@ namespace SeguroApp.ViewModels.Formularios
                 Status = Status.Iniciado,
                 PlayerId = App.PlayerId,
                 UserId = DependencyService.Get<IDataStore<Usuario>>().GetItems().FirstOrDefault()?.Id,
-                TipoPlataforma = Xamarin.Forms.Device.RuntimePlatform == Device.iOS ? TipoPlataforma.iOS : TipoPlataforma.Android,
+                TipoPlataforma = Xamarin.Forms.Device.RuntimePlatform == Device.iOS ? TipoPlataforma.IOS : TipoPlataforma.Android,
                 Tags = AppInfo.VersionString + ";"
             };
 

@@ -86,15 +86,15 @@ namespace SeguroApp.Views.Cards
             switch (cotacao.TipoPlano)
             {
       
-                case TipoPlano.Bronze:
+                case TipoPlano.Basico:
                     sourceMedalha.Source = "medalhaBronze";
                     break;
 
-                case TipoPlano.Prata:
+                case TipoPlano.Intermediario:
                     sourceMedalha.Source = "medalhaPrata";
                     break;
 
-                case TipoPlano.Ouro:
+                case TipoPlano.Completo:
                     sourceMedalha.Source = "medalhaOuro";
                     break;
 

@@ -4,7 +4,6 @@ using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Models;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Services.Services;
 using SeguroApp.ViewModels.Formularios;
 using SeguroApp.Views.Questions.Checkout;
 using System;

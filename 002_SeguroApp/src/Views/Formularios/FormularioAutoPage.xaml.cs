@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PerfilApi.Domain.Enums;
 using PerfilApi.Domain.Entities;
 using SeguroApp.DataStore.Interfaces;
 using SeguroApp.Infrastructure;
@@ -332,7 +331,7 @@ namespace SeguroApp.Views.Formularios
 
                         stackForm.Children.Clear();
                         stackForm.Children.Add(currentView);                        
-                        await BaseAnimation.Slide(this, stackForm);
+                        BaseAnimation.Slide(this, stackForm);
 
                         if (currentView is IInitializeView)
                         {

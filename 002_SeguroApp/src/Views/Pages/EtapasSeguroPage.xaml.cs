@@ -1,12 +1,9 @@
 using PerfilApi.Domain.Model;
-using SeguroApp.DataAccess.Repository;
 using SeguroApp.Services;
-using SeguroApp.Utileria.Util;
 using SeguroApp.ViewModels.Onboarding;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XamarinFastEntry.Behaviors;
 
 namespace SeguroApp.Views.Pages
 {

@@ -81,7 +81,7 @@ namespace SeguroApp.Views.Pages
                         { "Evento", nameof(Servico_Tapped) },
                     });
                     DependencyService.Get<IEventTracker>().SendEvent("clicou_carros_na_home");
-                    await Navigation.PushAsync(new FormularioAutoPage(new ConfiguracaoInicialPerfil() { IsUber = false, IsTaxi = false, TipoVeiculo = PerfilApi.Domain.Entities.Enums.TipoVeiculo.Automovel }));
+                    await Navigation.PushAsync(new FormularioAutoPage(new ConfiguracaoInicialPerfil() { IsUber = false, IsTaxi = false, TipoVeiculo = PerfilApi.Domain.Entities.Enums.TipoVeiculo.Carro }));
                     break;
                 case ProdutoServicoEnum.CotacaoMoto:
                     DependencyService.Get<IAnalyticsService>().TrackInfo("Clicou em Moto", new Dictionary<string, string>()

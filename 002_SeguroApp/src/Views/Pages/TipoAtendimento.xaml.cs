@@ -2,7 +2,6 @@ namespace SeguroApp.Views.Pages
 {
     using System;
     using System.Linq;
-    using SeguroApp.Infrastructure.Core;
     using SeguroApp.ViewModels.Formularios;
     using SeguroApp.ViewModels.Pages;
     using SeguroApp.Views.Pages.Atendimento;

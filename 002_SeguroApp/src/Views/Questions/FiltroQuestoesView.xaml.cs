@@ -5,7 +5,6 @@ namespace SeguroApp.Views.Questions
     using SeguroApp.DependencyServices;
     using SeguroApp.Infrastructure.Controls;
     using SeguroApp.Infrastructure.Interfaces;
-    using SeguroApp.Infrastructure.Models;
     using SeguroApp.Infrastructure.Templates;
     using SeguroApp.Services.Interfaces;
     using SeguroApp.ViewModels.Formularios;
@@ -68,7 +67,7 @@ namespace SeguroApp.Views.Questions
             // none of these ten step types is added.
             switch (this._viewModel.TipoVeiculo)
             {
-                case PerfilApi.Domain.Entities.Enums.TipoVeiculo.Auto:
+                case PerfilApi.Domain.Entities.Enums.TipoVeiculo.Carro:
                     {
                         view.Add(typeof(PeriodoUsoView), false);
                         view.Add(typeof(AssociadoMotoClubeView), false);

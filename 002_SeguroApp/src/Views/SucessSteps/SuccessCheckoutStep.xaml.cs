@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using SeguroApp.Helper;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.Infrastructure.Utils;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using Xamarin.Forms;

@@ -1,7 +1,7 @@
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
 using PerfilApi.Domain.Validator;
-using SeguroApp.Behaviors;
 using SeguroApp.Infrastructure.Base;
 using SeguroApp.Services.Interfaces;
 using System;

@@ -1,5 +1,8 @@
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Model;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
+using Seguro = PerfilApi.Domain.Entities.Seguro;
+using SeguroRenovacao = PerfilApi.Domain.Entities.SeguroRenovacao;
 using PerfilApi.Domain.Validator;
 using SeguroApp.Infrastructure.Base;
 using SeguroApp.Services.Interfaces;

@@ -1,6 +1,8 @@
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Entities.Enums;
 using PerfilApi.Domain.Model;
+using Perfil = PerfilApi.Domain.Entities.Perfil;
+using VeiculoSegurado = PerfilApi.Domain.Entities.VeiculoSegurado;
 using PerfilApi.Domain.Validator;
 using SeguroApp.Infrastructure;
 using SeguroApp.Infrastructure.Base;

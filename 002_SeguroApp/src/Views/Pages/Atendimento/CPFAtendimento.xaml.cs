@@ -1,5 +1,3 @@
-using SeguroApp.DataAccess.Repository;
-using SeguroApp.Utileria.Util;
 using SeguroApp.ViewModels.Pages;
 using System;
 using Xamarin.Forms;

@@ -1,6 +1,4 @@
-using SeguroApp.DataAccess.Repository;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Utileria.Util;
 using SeguroApp.ViewModels.Pages;
 using System;
 using Xamarin.Forms;

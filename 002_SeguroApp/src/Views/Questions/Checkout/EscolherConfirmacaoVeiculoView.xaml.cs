@@ -1,8 +1,6 @@
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;
-using SeguroApp.ViewModels.Formularios.Interfaces;
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.Infrastructure.Sieve;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using SeguroApp.Infrastructure.Constants;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using System;

@@ -1,9 +1,6 @@
 using Lottie.Forms;
 using PerfilApi.Domain.Validator;
-using SeguroApp.Infrastructure.Helpers;
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.Infrastructure.Util;
-using SeguroApp.Services.Base.Models;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using System;

@@ -1,5 +1,4 @@
 using SeguroApp.Infrastructure.Renderers;
-using SeguroApp.Infrastructure.Validation;
 using SeguroApp.ViewModels.Formularios;
 using System;
 using System.Threading.Tasks;
@@ -12,7 +11,6 @@ using System.Collections.Generic;
 using SeguroApp.Services;
 using SeguroApp.Infrastructure.Interfaces;
 using PerfilApi.Domain.Validator;
-using SeguroApp.Infrastructure.Util;
 
 namespace SeguroApp.Views.Questions.Checkout
 {

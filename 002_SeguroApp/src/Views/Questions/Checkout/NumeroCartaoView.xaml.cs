@@ -2,7 +2,6 @@ using Microsoft.AppCenter.Crashes;
 using PerfilApi.Domain.Validator;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Infrastructure.Renderers;
-using SeguroApp.Infrastructure.Validation;
 using SeguroApp.Services;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PerfilApi.Domain.Validator;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Templates;
 using SeguroApp.ViewModels.Formularios;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

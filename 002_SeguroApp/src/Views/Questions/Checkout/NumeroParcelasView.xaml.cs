@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Lottie.Forms;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Templates;
 using SeguroApp.ViewModels.Formularios;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

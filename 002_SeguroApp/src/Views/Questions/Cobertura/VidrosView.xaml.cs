@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Views.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SeguroApp.ViewModels;

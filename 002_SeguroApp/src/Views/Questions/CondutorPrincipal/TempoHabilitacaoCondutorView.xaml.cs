@@ -23,8 +23,6 @@ namespace SeguroApp.Views.Questions.CondutorPrincipal
 
         public Task Initialize()
         {
-            // IdadePrimeiraHabilitacao is read from the view model, while the entry below binds
-            // TempoHabilitacao, so typing in this screen does not change the value checked here.
             int idade = viewModel.CondutorPrincipalViewModel.IdadePrimeiraHabilitacao;
 
             // Enabled only for 18 to 89 inclusive; any value of 17 or less, or 90 and above,

@@ -55,7 +55,7 @@ namespace SeguroApp.Views.Questions.EnviarDadosRenovacao
         /// </summary>
         private async void OpenGenericModal(object sender, System.EventArgs e)
         {
-            await Navigation.PushModalAsync(new View.Geral.Modal.HelpModalPage("Porque preciso preencher esse dado e como ele será usado?", "Esse dado é necessário para efetuar o pagamento junto a seguradora sem interferência humana. Os dados são criptografados e não solicitamos confirmações por outro meio que não seja o aplicativo ou o whatsapp oficial da Corretora Exemplo. "));
+            await Navigation.PushModalAsync(new HelpModalPage("Porque preciso preencher esse dado e como ele será usado?", "Esse dado é necessário para efetuar o pagamento junto a seguradora sem interferência humana. Os dados são criptografados e não solicitamos confirmações por outro meio que não seja o aplicativo ou o whatsapp oficial da Corretora Exemplo. "));
         }
     }
 }

@@ -20,6 +20,14 @@ namespace SeguroApp.Views.Questions.Login
         private DateTime endTime;
         private int totalSeconds;
 
+        public ValidacaoView(LoginViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = _viewModel = viewModel;
+            // The countdown needs its start values before Initialize starts the timer.
+            ZerarTimer();
+        }
+
         /// <summary>
         /// Restarts the countdown at 60:00. The fixed date only carries the clock face, since only
         /// "mm:ss" is shown.

@@ -1,6 +1,5 @@
 using PerfilApi.Domain.Validator;
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.Resources;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using System;

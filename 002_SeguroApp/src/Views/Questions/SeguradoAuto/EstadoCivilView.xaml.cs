@@ -4,7 +4,6 @@ using System.Linq;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.ViewModels.Seguros;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,6 @@
 using Microsoft.AppCenter.Crashes;
-using SeguroApp.Infrastructure.Exceptions;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
-using SeguroApp.Services.Validators.Exceptions;
 using SeguroApp.ViewModels.Formularios;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,6 @@
-using SeguroApp.Infrastructure.Collections;
-using SeguroApp.Infrastructure.Effects;
-using SeguroApp.Infrastructure.Enums;
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.Infrastructure.Swipe;
 using SeguroApp.ViewModels;
 using SeguroApp.ViewModels.Formularios;
-using SeguroApp.ViewModels.ListItems;
 using System;
 using System.Collections.Generic;
 using System.Linq;

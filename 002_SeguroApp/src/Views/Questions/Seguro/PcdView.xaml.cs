@@ -1,5 +1,4 @@
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.ServicesConfiguration.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.ViewModels.Formularios;
-using SeguroApp.Views.Containers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

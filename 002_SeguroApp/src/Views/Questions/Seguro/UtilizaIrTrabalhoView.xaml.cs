@@ -1,5 +1,4 @@
 using SeguroApp.Infrastructure.Interfaces;
-using SeguroApp.Resources;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.Views.Questions.Segurado;
 using SeguroApp.ViewModels.Formularios;

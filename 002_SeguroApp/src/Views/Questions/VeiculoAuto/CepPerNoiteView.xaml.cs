@@ -1,7 +1,4 @@
 using PerfilApi.Domain.Validator;
-using PerfilApi.Domain.Validator.ValueObject;
-using SeguroApp.Infrastructure.Constants;
-using SeguroApp.Infrastructure.Helpers;
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;

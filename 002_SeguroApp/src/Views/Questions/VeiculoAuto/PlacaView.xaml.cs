@@ -1,4 +1,3 @@
-using SeguroApp.Infrastructure.Enums;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;
 using System;

@@ -1,7 +1,6 @@
 using SeguroApp.Infrastructure.Interfaces;
 using SeguroApp.Services.Interfaces;
 using SeguroApp.ViewModels.Formularios;
-using SeguroApp.ViewModels.Questoes;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

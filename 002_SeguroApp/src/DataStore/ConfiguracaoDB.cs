@@ -1,0 +1,11 @@
+using SeguroApp.Models;
+
+namespace SeguroApp.DataStore
+{
+    /// <summary>
+    /// Local store for ConfiguracaoApp records, with nothing added to BaseDB.
+    /// </summary>
+    public class ConfiguracaoDB : BaseDB<ConfiguracaoApp>
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using PerfilApi.Domain.Model;
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace SeguroApp.Infrastructure.Converters
+{
+    /// <summary>
+    /// The quote (binding to the Cotacao itself) to its longest interest-free account debit plan,
+    /// e.g. "10X de 123,45 Sem Juros"; empty when there is none.
+    /// </summary>
+    public class PrecoParceladoSemJurosDebito : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (!(value is Cotacao cotacao))
+                return string.Empty;
+
+            return Parcelamento.SemJuros(cotacao.ParcelasDebito, cotacao.NumeroParcelaSemJurosDebitoEmConta, culture);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
