@@ -9,8 +9,8 @@ cd "$(dirname "$0")"
 port="${PORT:-5080}"
 url="http://127.0.0.1:$port"
 
-dotnet build stubs/PerfilApi/PerfilApi.csproj -nologo -v q >&2
-dotnet build stubs/Device/Device.csproj -nologo -v q >&2
+dotnet build stubs/PerfilApi/PerfilApi.csproj -nologo -v q -clp:NoSummary >&2
+dotnet build stubs/Device/Device.csproj -nologo -v q -clp:NoSummary >&2
 backend="$(dotnet msbuild stubs/PerfilApi/PerfilApi.csproj -nologo -getProperty:TargetPath)"
 device="$(dotnet msbuild stubs/Device/Device.csproj -nologo -getProperty:TargetPath)"
 

@@ -87,8 +87,11 @@ namespace SeguroApp.Device
                 case "show": return OnUiThread(() => { });
                 case "tap": return OnUiThread(() => Tap(LineNumber(rest)));
                 case "type":
-                    var typed = rest.Split(new[] { ' ' }, 2);
-                    return OnUiThread(() => Type(Number(typed[0]), typed.Length > 1 ? typed[1] : ""));
+                    // The line: its number, or a quoted text shown on it (e.g. the entry's placeholder).
+                    var end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) + 1 : rest.IndexOf(' ');
+                    if (end <= 0)
+                        end = rest.Length;
+                    return OnUiThread(() => Type(LineNumber(rest.Substring(0, end)), rest.Substring(end).Trim()));
                 case "select": return OnUiThread(() => Select(LineNumber(rest)));
                 case "toggle": return OnUiThread(() => Toggle(LineNumber(rest)));
                 case "back": return OnUiThread(() => Activity.OnBackPressed());
@@ -108,8 +111,9 @@ namespace SeguroApp.Device
 
         public const string Help =
             "commands: show | tap N | type N text | select N | toggle N | back | answer TEXT (yes/no, or a button's text) |\n" +
-            "          (tap, select and toggle also take a text shown on the line instead of N)\n" +
-            "          push KEY [opened] | link URI | photo PATH | wait SECONDS | quit\n";
+            "          push KEY [opened] | link URI | photo PATH | wait SECONDS | quit\n" +
+            "          (tap, select and toggle also take a text shown on the line instead of N, type a quoted one;\n" +
+            "          quote a number: select \"2022\", type \"00000-000\" 01310-100)\n";
 
         /// <summary>The number of the first line whose text contains text, or 0.</summary>
         public int Find(string text) => lines.FindIndex(l => l.Text.Contains(text)) + 1;
@@ -184,6 +188,8 @@ namespace SeguroApp.Device
         {
             if (int.TryParse(text, out var n))
                 return n;
+            if (text.Length > 1 && text.StartsWith("\"") && text.EndsWith("\""))
+                text = text.Substring(1, text.Length - 2);
             var line = lines.LastOrDefault(l => string.Equals(l.Text, text, StringComparison.OrdinalIgnoreCase))
                 ?? lines.LastOrDefault(l => l.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
             return line?.Number ?? throw new PhoneException($"no line shows '{text}'");

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
-using System.Linq;
+using System.Runtime.CompilerServices;
 using PerfilApi;
+using SeguroApp.Droid;
 using SeguroApp.Device;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace SeguroApp.Tests.App
@@ -46,6 +46,17 @@ namespace SeguroApp.Tests.App
         }
 
         public void Dispose() => Servidor.Dispose();
+    }
+
+    static class CabecaAndroid
+    {
+        /// <summary>
+        /// DependencyService scans the loaded assemblies once, when Forms first starts. Another
+        /// fixture may start Forms before the app is opened, so the Android head (whose services,
+        /// e.g. ITrackingUser, are [assembly: Dependency]) is loaded with the tests.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void Carregar() => RuntimeHelpers.RunClassConstructor(typeof(MainActivity).TypeHandle);
     }
 
     [CollectionDefinition("App", DisableParallelization = true)]
