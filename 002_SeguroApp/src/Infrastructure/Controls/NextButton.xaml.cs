@@ -23,6 +23,8 @@ namespace SeguroApp.Infrastructure.Controls
         public NextButton()
         {
             InitializeComponent();
+            // A binding that delivers the default (false) raises no change, so the first look is set here.
+            BtnIsEnableChanged(this, null, ButtonIsEnabled);
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ using Xamarin.Forms.Xaml;
 namespace SeguroApp.Views.Questions.Seguro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class TipoSeguroView : ContentView, ILoadDataAsync
+    public partial class TipoSeguroView : ContentView, ILoadDataAsync, IChangeStep
     {
         private readonly FormularioAutoPageViewModel _viewModel;
 
@@ -31,6 +31,21 @@ namespace SeguroApp.Views.Questions.Seguro
                     {"Tela", "TipoSeguroView"},
                     {"Evento", "LoadAsync"}
                 });
+        }
+
+        /// <summary>
+        /// The previous insurer, bonus class and end of the previous policy feed only the renewal
+        /// record, so a new insurance skips those steps.
+        /// </summary>
+        public IDictionary<Type, bool> ChangeStep()
+        {
+            var renovacao = !_viewModel.SeguroViewModel.IsSeguroNovo;
+            return new Dictionary<Type, bool>
+            {
+                { typeof(SeguradoraView), renovacao },
+                { typeof(ClasseBonusView), renovacao },
+                { typeof(DataVigenciaAnteriorView), renovacao }
+            };
         }
 
         /// <summary>
