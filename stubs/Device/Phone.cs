@@ -19,6 +19,7 @@ using FFImageLoading.Forms;
 using Lottie.Forms;
 using OneSignalSDK.Xamarin;
 using OneSignalSDK.Xamarin.Core;
+using Plugin.Connectivity;
 using Plugin.Media;
 using SeguroApp.Droid;
 using Xamarin.Forms;
@@ -56,16 +57,20 @@ namespace SeguroApp.Device
         }
 
         /// <summary>
-        /// Opens the app: makes the app's data folder ($HOME/Documents, where the app keeps its
-        /// database), creates MainActivity and calls OnCreate as Android does, and runs the UI loop
-        /// until the app is idle. Returns what the start printed (opened URLs, a crash) and the screen.
+        /// Opens the app: sets the phone's locale (pt-BR), makes the app's data folder
+        /// ($HOME/Documents, where the app keeps its database), creates MainActivity and calls
+        /// OnCreate as Android does, and runs the UI loop until the app is idle. Returns what the
+        /// start printed (opened URLs, a crash) and the screen.
         /// </summary>
         public static Phone Start(out string output)
         {
+            var local = new CultureInfo("pt-BR");
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = local;
             Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
             var phone = new Phone();
             output = phone.OnUiThread(() =>
             {
+                CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = local;
                 phone.Activity = new MainActivity();
                 typeof(MainActivity).GetMethod("OnCreate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(phone.Activity, new object[] { null });
             });
@@ -103,6 +108,7 @@ namespace SeguroApp.Device
                 case "photo":
                     CrossMedia.Current.PhotoPath = rest.Length == 0 ? null : Path.GetFullPath(rest);
                     return $"the next photo taken or picked is {CrossMedia.Current.PhotoPath ?? "none (cancelled)"}\n";
+                case "internet": return OnUiThread(() => CrossConnectivity.Current.IsConnected = rest != "off");
                 case "wait": return OnUiThread(() => HeadlessDevice.Loop.RunFor(TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture))));
                 case "help": return Help;
                 default: return $"unknown command: {verb}\n{Help}";
@@ -111,7 +117,7 @@ namespace SeguroApp.Device
 
         public const string Help =
             "commands: show | tap N | type N text | select N | toggle N | back | answer TEXT (yes/no, or a button's text) |\n" +
-            "          push KEY [opened] | link URI | photo PATH | wait SECONDS | quit\n" +
+            "          push KEY [opened] | link URI | photo PATH | internet on|off | wait SECONDS | quit\n" +
             "          (tap, select and toggle also take a text shown on the line instead of N, type a quoted one;\n" +
             "          quote a number: select \"2022\", type \"00000-000\" 01310-100)\n";
 
@@ -654,6 +660,9 @@ namespace SeguroApp.Device
         void VisitItems(ItemsView items, int depth)
         {
             var structured = items as StructuredItemsView;
+            // As the renderer does, a header or footer view joins the items view and takes its binding context.
+            foreach (var view in new[] { structured?.Header, structured?.Footer }.OfType<View>().Where(v => v.Parent == null))
+                items.AddLogicalChild(view);
             VisitHeader(structured?.Header, structured?.HeaderTemplate, depth);
 
             var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();

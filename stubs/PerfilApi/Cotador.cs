@@ -101,7 +101,7 @@ namespace PerfilApi
                     bool renovacaoNaSeguradora = perfil.Seguro?.TipoSeguro?.Key == "1" && perfil.SeguroRenovacao?.SeguradoraId?.Key == seguradora.Id;
                     cotacoes.Add(new Cotacao
                     {
-                        Id = $"{perfil.Chave}-{seguradora.Id}-{(int)tipoCotacao}",
+                        Id = $"{perfil.Chave}-{seguradora.Id}-{(int)tipoCotacao}-{cobertura.TipoFranquia}",
                         Chave = perfil.Chave.ToString(),
                         PerfilId = perfil.Id,
                         Seguradora = seguradora.Nome,

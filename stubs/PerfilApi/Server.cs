@@ -228,7 +228,8 @@ namespace PerfilApi
                     compra.NumeroProposta = $"{compra.DataCompra:yyyy}{p.Id:D6}";
                     compra.UrlProposta = m.Guardar(r, $"proposta-{p.Id}.txt", Encoding.UTF8.GetBytes(Proposta(p, compra)), "text/plain; charset=utf-8");
                     m.Compras[p.Id] = p.DadosCompra = compra;
-                    p.Status = Status.EmAnaliseProposta;
+                    // The proposal is sent to the insurer at once: the follow-up screen then offers it to sign.
+                    p.Status = Status.PROPOSTA_ENVIADA;
                     p.DataModificacao = DateTime.UtcNow;
                 }
                 return Results.Ok();
@@ -268,7 +269,7 @@ namespace PerfilApi
                         $"Segurado: {apolice.NomeSegurado} - CPF/CNPJ {apolice.CpfCnpj}\nSeguradora: {compra.Seguradora}\n" +
                         $"Vigência: {inicio:dd/MM/yyyy} a {apolice.DataFimVigencia:dd/MM/yyyy}\nPrêmio: {compra.Preco}\n"), "text/plain; charset=utf-8");
                     m.Apolices[p.Id] = p.AgendamentoRenovacao = apolice;
-                    p.Status = Status.PropostaAssinada;
+                    p.Status = Status.APOLICE_EMITIDA;
                     p.DataModificacao = DateTime.UtcNow;
                 }
                 return Results.Ok();

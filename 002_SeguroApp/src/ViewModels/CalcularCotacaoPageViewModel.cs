@@ -177,6 +177,8 @@ namespace SeguroApp.ViewModels
 
                     DependencyService.Get<IEventTracker>().SendEvent("terminou_cotacao_automatica");
                     DependencyService.Get<ICotacaoServices>().Disconnect();
+                    // The new quotes keep the profile's Chave, so the ones cached under it are fetched anew.
+                    _ = DependencyService.Get<ICotacaoServices>().GetCotacoes(this.Id, this.Chave.ToString(), true);
                     this.CotacaoEmAndamento = false;
                     return;
                 }

@@ -534,6 +534,8 @@ namespace SeguroApp.ViewModels
                     IsSuccessResult = true;
                     PrevisaoCotacao = "🕒  Cotação Pronta.";
                     DependencyService.Get<ICotacaoServices>().Disconnect();
+                    // The new quotes keep the profile's Chave, so the ones cached under it are fetched anew.
+                    _ = DependencyService.Get<ICotacaoServices>().GetCotacoes(perfilId, chave.ToString(), true);
                     CotacaoEmAndamento = false;
 
                     return;

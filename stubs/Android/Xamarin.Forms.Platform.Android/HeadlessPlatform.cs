@@ -1,7 +1,8 @@
 // Stands in for Forms' Android Platform: the application's modal stack (it is the
 // Application's NavigationProxy.Inner, as on Android), IsPlatformEnabled on every element as it
 // is added, Appearing/Disappearing as the page shown changes (main page set, push, pop, modal
-// push and pop), and the alerts and action sheets pages send.
+// push and pop), a WebView's Navigating/Navigated as its Source loads, and the alerts and action
+// sheets pages send.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -95,6 +96,18 @@ namespace Xamarin.Forms.Platform.Android
             _shown = shown;
         }
 
+        /// <summary>As the renderer's transition, a push ends once the page pushed has appeared.</summary>
+        Task<bool> Pushed()
+        {
+            var push = new TaskCompletionSource<bool>();
+            HeadlessDevice.Loop.Post(() =>
+            {
+                UpdateShown();
+                push.TrySetResult(true);
+            });
+            return push.Task;
+        }
+
         void ShownChanged() => HeadlessDevice.Loop.Post(UpdateShown);
 
         void Enable(Element element)
@@ -107,8 +120,26 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     _watched.Add(each, null);
                     each.PropertyChanged += OnContainerPropertyChanged;
+                    if (each is INavigationPageController navigation)
+                        navigation.PushRequested += (sender, e) => e.Task = Pushed();
+                }
+                if (each is WebView web && !_watched.TryGetValue(each, out _))
+                {
+                    _watched.Add(each, null);
+                    web.PropertyChanged += (sender, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(web); };
+                    Load(web);
                 }
             }
+        }
+
+        /// <summary>As the Android renderer loads a WebView's Source: Navigating, then Navigated
+        /// once the page has loaded (nothing is fetched; the URL is what the screen shows).</summary>
+        static void Load(WebView web)
+        {
+            if (!(web.Source is UrlWebViewSource source))
+                return;
+            ((IWebViewController)web).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, source.Url));
+            HeadlessDevice.Loop.Post(() => ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url, WebNavigationResult.Success)));
         }
 
         void OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using PerfilApi.Domain.Entities.Enums;
 using PerfilApi.Domain.Model;
@@ -99,54 +97,27 @@ namespace SeguroApp.Tests.App
 
             Assert.Equal("À vista: R$ 1.000,00" + Environment.NewLine + "Cartão de Crédito: 3X de 333,33 Sem Juros", detalhe);
         }
+    }
+
+    // The address mapping that points the app at this machine: the app fixture sets
+    // SEGUROAPP_API_URL to the backend stand-in, which answers by path and query.
+    [Collection("App")]
+    public class ServiceConnectionTests
+    {
+        readonly AppFixture app;
+        public ServiceConnectionTests(AppFixture app) { this.app = app; }
 
         [Fact]
         public async Task ServiceConnection_TrocaEnderecoMantemCaminhoEConsulta()
         {
-            const string variavel = "SEGUROAPP_API_URL";
-            var anterior = Environment.GetEnvironmentVariable(variavel);
-            HttpListener listener = null;
+            var destino = new Uri(app.Servidor.BaseAddress);
+            Assert.Equal($"{destino.Scheme}://{destino.Authority}/api/hub?chave=a%20b",
+                ServiceConnection.MapUrl("https://admin-api.example/api/hub?chave=a%20b"));
 
-            if (anterior == null)
-            {
-                // Nothing set: point the app at a listener of our own and check a real request.
-                var socket = new TcpListener(IPAddress.Loopback, 0);
-                socket.Start();
-                var porta = ((IPEndPoint)socket.LocalEndpoint).Port;
-                socket.Stop();
-                listener = new HttpListener();
-                listener.Prefixes.Add($"http://127.0.0.1:{porta}/");
-                listener.Start();
-                Environment.SetEnvironmentVariable(variavel, $"http://127.0.0.1:{porta}");
-            }
+            var resposta = await ServiceConnection.HttpClient.GetStringAsync("https://perfil.example/api/GetConfiguracoes?code=X&key=TipoSeguro");
 
-            try
-            {
-                var destino = new Uri(Environment.GetEnvironmentVariable(variavel));
-
-                Assert.Equal($"{destino.Scheme}://{destino.Authority}/api/hub?chave=a%20b",
-                    ServiceConnection.MapUrl("https://admin-api.example/api/hub?chave=a%20b"));
-
-                if (listener != null)
-                {
-                    var recebido = listener.GetContextAsync();
-                    var pedido = ServiceConnection.HttpClient.GetStringAsync("https://perfil.example/api/GetPerfil?code=X&id=7");
-                    Assert.Same(recebido, await Task.WhenAny(recebido, pedido, Task.Delay(10000)));
-                    var contexto = await recebido;
-                    Assert.Equal("/api/GetPerfil?code=X&id=7", contexto.Request.RawUrl);
-                    contexto.Response.Close();
-                    await pedido;
-                }
-            }
-            finally
-            {
-                if (listener != null)
-                {
-                    listener.Stop();
-                    if (Environment.GetEnvironmentVariable(variavel) == listener.Prefixes.First().TrimEnd('/'))
-                        Environment.SetEnvironmentVariable(variavel, null);
-                }
-            }
+            Assert.Contains("Renovação", resposta);
+            Assert.DoesNotContain("cotacao-online", resposta);
         }
     }
 }

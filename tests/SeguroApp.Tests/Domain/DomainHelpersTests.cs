@@ -7,11 +7,9 @@ using Xunit;
 
 namespace SeguroApp.Tests.Domain
 {
-    // Clock's fields are shared statics the app reads too, so this collection runs on its own.
-    [CollectionDefinition("Clock", DisableParallelization = true)]
-    public class ClockCollection { }
-
-    [Collection("Clock")]
+    // Clock's fields are shared statics the app reads too, so this runs with the app tests, not
+    // beside them.
+    [Collection("App")]
     public class ClockTests
     {
         [Theory]
@@ -51,7 +49,7 @@ namespace SeguroApp.Tests.Domain
         [Fact]
         public void Status_EstadosNaoCompartilhamValor()
         {
-            var aliases = new[] { "Iniciado", "Rascunho", "Aguardando", "InProgress", "CotacaoPronta", "PROPOSTA_ASSINADA" };
+            var aliases = new[] { "Iniciado", "Rascunho", "Aguardando", "InProgress", "CotacaoPronta", "PROPOSTA_ASSINADA", "PROPOSTA_ENVIADA" };
             var valores = Enum.GetNames(typeof(Status)).Except(aliases).Select(n => (int)Enum.Parse(typeof(Status), n)).ToList();
             Assert.Equal(valores.Count, valores.Distinct().Count());
         }

@@ -1,73 +1,35 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using PerfilApi;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Entities.Enums;
 using PerfilApi.Domain.Model.HttpResponses;
-using SeguroApp.DataStore;
 using SeguroApp.DataStore.Interfaces;
-using SeguroApp.DependencyServices;
-using SeguroApp.Models;
 using SeguroApp.Services;
 using SeguroApp.Services.Interfaces;
+using SeguroApp.Tests.App;
 using Xamarin.Forms;
 using Xunit;
 using Cotacao = PerfilApi.Domain.Model.Cotacao;
 
 namespace SeguroApp.Tests.Services
 {
-    /// <summary>
-    /// The backend stand-in in this process, the app's requests mapped to it, and the services'
-    /// collaborators registered as App.RegisterDependencies does.
-    /// </summary>
-    public class ServicosFixture : IDisposable
-    {
-        public Servidor Servidor { get; } = Server.Start("http://127.0.0.1:0");
-
-        public ServicosFixture()
-        {
-            Environment.SetEnvironmentVariable("SEGUROAPP_API_URL", Servidor.BaseAddress);
-            // Forms.Init makes this thread a UI thread; these tests need only DependencyService.
-            var contexto = SynchronizationContext.Current;
-            Xamarin.Forms.Platform.Android.Forms.Init(null, null);
-            SynchronizationContext.SetSynchronizationContext(contexto);
-            DependencyService.Register<IFileHelper, PastaTemporaria>();
-            DependencyService.Register<IErrorService, ErrorService>();
-            DependencyService.Register<IDataStore<LogErro>, LogErroDB>();
-            DependencyService.Register<IDataStore<Modelo>, ModeloDB>();
-            DependencyService.Register<IDataStore<Cotacao>, CotacaoDB>();
-        }
-
-        public void Dispose() => Servidor.Dispose();
-
-        class PastaTemporaria : IFileHelper
-        {
-            static readonly string pasta = Directory.CreateTempSubdirectory("seguroapp-servicos").FullName;
-            public string GetLocalFilePath(string filename) => Path.Combine(pasta, filename);
-            public Task<string> SaveFileToDisk(Stream stream, string fileName) => throw new NotSupportedException();
-            public void WriteFile(string content) => throw new NotSupportedException();
-        }
-    }
-
-    [CollectionDefinition("Servicos", DisableParallelization = true)]
-    public class ServicosCollection : ICollectionFixture<ServicosFixture> { }
-
-    [Collection("Servicos")]
+    // The services as the running app registered them (App.RegisterDependencies), against its
+    // backend and database: Forms and App.LiteDB are static, so these share the app's fixture.
+    [Collection("App")]
     public class ServicosTests
     {
         readonly Servidor servidor;
-        public ServicosTests(ServicosFixture fixture) { servidor = fixture.Servidor; }
+        public ServicosTests(AppFixture fixture) { servidor = fixture.Servidor; }
 
         [Fact]
         public async Task Catalogo_VemDoCache_AteForceRefresh_QueTrocaSoAsLinhasDaConsulta()
         {
             var modelos = DependencyService.Get<IDataStore<Modelo>>();
             modelos.AddItem(new Modelo { Fabricante = "FIAT", TipoVeiculo = (int)TipoVeiculo.Carro, Descricao = "EM CACHE" });
-            modelos.AddItem(new Modelo { Fabricante = "HONDA", TipoVeiculo = (int)TipoVeiculo.Moto, Descricao = "OUTRA CONSULTA" });
+            modelos.AddItem(new Modelo { Fabricante = "OUTRO", TipoVeiculo = (int)TipoVeiculo.Moto, Descricao = "OUTRA CONSULTA" });
             var servicos = new VeiculoServices();
 
             var doCache = await servicos.GetModelosPorFabricante(TipoVeiculo.Carro, "FIAT");

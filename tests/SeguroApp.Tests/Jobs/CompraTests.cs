@@ -1,0 +1,168 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using PerfilApi.Domain.Entities;
+using SeguroApp.Tests.App;
+using Xunit;
+using PerfilChave = PerfilApi.Domain.Model.PerfilChave;
+
+namespace SeguroApp.Tests.Jobs
+{
+    // Buying a quote online (checkout V2), following the purchase and sending the current policy
+    // for a renewal. One renewal profile is quoted through the backend's API as the app sends it,
+    // brought into the app by its link, and its results opened by the "result ready" push.
+    [Collection("App")]
+    public class CompraTests
+    {
+        readonly AppFixture app;
+        public CompraTests(AppFixture app) { this.app = app; }
+
+        static PerfilChave perfil;
+
+        PerfilChave Perfil()
+        {
+            if (perfil != null)
+                return perfil;
+            PerfilChave p;
+            using (var http = new HttpClient { BaseAddress = new Uri(app.Servidor.BaseAddress) })
+            {
+                T Post<T>(string rota, object o)
+                {
+                    var r = http.PostAsync("/api/" + rota, new StringContent(JsonConvert.SerializeObject(o), Encoding.UTF8, "application/json")).Result;
+                    r.EnsureSuccessStatusCode();
+                    return JsonConvert.DeserializeObject<T>(r.Content.ReadAsStringAsync().Result);
+                }
+                p = Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 });
+                var (id, chave) = (p.Id, p.Chave);
+                Post<object>("VeiculoSegurado", new { PerfilId = id, Chave = chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
+                    Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
+                Post<object>("Segurado", new { PerfilId = id, Chave = chave, Nome = "Maria Souza", CpfCnpj = "529.982.247-25", CepResidencia = "01310-100",
+                    DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18,
+                    Email = "maria@example.com", Celular = "(11) 98888-7777", Genero = new { Key = "F" }, EstadoCivil = new { Key = "1" } });
+                Post<object>("SeguroRenovacao", new { PerfilId = id, Chave = chave, SeguradoraId = new { Key = "1", Value = "Azul Seguros" } });
+                Post<object>("Seguro", new { PerfilId = id, Chave = chave, TipoSeguro = new { Key = "1", Value = "Renovação" },
+                    GaragemResidencia = new { Key = "1" }, KmMensal = new { Key = "500" } });
+                Post<object>("EnviarCorretor", new { Id = id, Chave = chave });
+                // The quote waits up to 10 s for a listener on the live channel.
+                for (var i = 0; i < 300 && !Cotado(chave); i++)
+                    Thread.Sleep(100);
+            }
+            app.VoltarParaHome();
+            app.Phone.Do($"link https://app.example/perfil/{p.Id}/{p.Chave}");
+            return perfil = p;
+        }
+
+        bool Cotado(Guid chave)
+        {
+            lock (app.Servidor.Memoria) return app.Servidor.Memoria.Cotacoes.ContainsKey(chave);
+        }
+
+        /// <summary>Opens the results and taps Comprar on the insurer's card, past the onboarding.</summary>
+        string Comprar(string seguradora)
+        {
+            var p = Perfil();
+            app.VoltarParaHome();
+            app.Phone.Do($"push {p.Chave}");
+            var card = app.Phone.Find($"item: {seguradora} |");
+            var tela = app.Phone.Do("tap " + app.Phone.Lines.Skip(card).First(l => l.Text.Contains("COMPRAR")).Number);
+            while (tela.Contains("PRÓXIMO"))
+                tela = app.Phone.Do("tap PRÓXIMO");
+            return tela;
+        }
+
+        string Fazer(params string[] comandos)
+        {
+            var tela = "";
+            foreach (var comando in comandos)
+                tela = app.Phone.Do(comando);
+            return tela;
+        }
+
+        [Fact]
+        public void Comprar_PorDebitoEmConta_GuardaACompraEAbreOAcompanhamento()
+        {
+            var tela = Comprar("HDI Seguros");
+            Assert.StartsWith("=== FormaPagamentoPage", tela);
+            Assert.Contains("button \"Continuar\" (disabled)", tela);
+
+            tela = Fazer("select Débito em Conta", "tap Continuar");
+            Assert.Contains("item: Bradesco", tela);
+            Fazer("select Itaú", "tap Próximo", "type \"Agência\" 1234", "type \"Conta corrente\" 56789", "type \"CPF do titular\" 52998224725",
+                "tap Próximo", "select \"item: 10\"", "tap Próximo", "select 3X", "tap Próximo",
+                "type \"CEP\" 01310100", "type \"Número\" 1500", "tap Próximo",
+                "select R.G", "type \"Número do documento\" 123456789", "tap Próximo",
+                "type \"Placa\" ABC1D23", "type \"Chassi\" 9BWZZZ377VT004251");
+            tela = app.Phone.Do("tap Próximo");
+            Assert.Contains("Forma de pagamento: Débito em Conta", tela);
+            Assert.Contains("Banco: Itaú", tela);
+
+            Assert.Contains("Parabéns pela sua compra", app.Phone.Do("tap Confirmar compra"));
+            tela = app.Phone.Do("tap Acompanhar solicitação");
+
+            Assert.Contains("Olá, Maria Souza", tela);
+            Assert.Contains("Proposta enviada para a seguradora", tela);
+            lock (app.Servidor.Memoria)
+            {
+                var compra = app.Servidor.Memoria.Compras[perfil.Id];
+                Assert.Equal(("HDI Seguros", 3, "341", "1234", "56789", 10, 3), (compra.Seguradora, compra.FormaPagamentoId, compra.NomeBanco, compra.Agencia, compra.ContaCorrente, compra.DiaVencimento, compra.Parcela));
+                Assert.Equal(("01310100", "1500", "RG", "123456789", "ABC1D23"), (compra.CEP, compra.NumeroEndereco, compra.TipoDocumento, compra.Documento, compra.Placa));
+                Assert.NotNull(compra.UrlProposta);
+            }
+        }
+
+        [Fact]
+        public void Acompanhar_VerPropostaAssinarEVerApolice()
+        {
+            // Bought by card, leaving the documents for later.
+            Comprar("Sompo Seguros");
+            var tela = Fazer("select Cartão de Crédito", "tap Continuar", "type \"Nome impresso no cartão\" MARIA SOUZA",
+                "type \"Número do cartão\" 4111111111111111", "type \"Validade (MM/AA)\" 12/30", "tap Próximo");
+            Assert.StartsWith("=== ParcelasPage", tela);
+            Fazer("select 1X", "tap Próximo", "type \"Número\" 1500", "tap Próximo", "tap Enviar depois", "tap Enviar depois", "tap Confirmar compra");
+            tela = app.Phone.Do("tap Acompanhar solicitação");
+            Assert.Contains("Clique e Assine a proposta", tela);
+
+            Assert.Contains($"opened outside the app: {app.Servidor.BaseAddress}/arquivos/proposta-{perfil.Id}.txt", app.Phone.Do("tap Proposta"));
+            Assert.Contains("alert \"Proposta assinada com sucesso\"", app.Phone.Do("tap Assinatura"));
+            tela = app.Phone.Do("answer OK");
+            Assert.Contains("Proposta assinada.", tela);
+            Assert.Contains("Visualizar apólice emitida", tela);
+            Assert.Contains($"opened outside the app: {app.Servidor.BaseAddress}/arquivos/apolice-{perfil.Id}.txt", app.Phone.Do("tap Apólice"));
+
+            lock (app.Servidor.Memoria)
+            {
+                Assert.Equal("Sompo Seguros", app.Servidor.Memoria.Compras[perfil.Id].Seguradora);
+                Assert.Equal("4111111111111111", app.Servidor.Memoria.Compras[perfil.Id].NumeroCartao);
+                Assert.Contains(app.Servidor.Memoria.Assinaturas, a => a.Chave == perfil.Chave);
+            }
+        }
+
+        [Fact]
+        public void Renovacao_FotoDaApoliceAtualChegaAoServidor()
+        {
+            var p = Perfil();
+            app.VoltarParaHome();
+            app.Phone.Do($"push {p.Chave}");
+            var tela = app.Phone.Do("tap ENVIAR DADOS");
+            Assert.Contains("Como deseja enviar a Apólice do Seguro Atual?", tela);
+
+            var foto = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"apolice-{p.Id}.jpg");
+            System.IO.File.WriteAllBytes(foto, new byte[] { 0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9 });
+            app.Phone.Do("photo " + foto);
+            tela = app.Phone.Do("select Tirar Foto");
+            Assert.Contains("Confira a Apólice do Seguro Atual", tela);
+            Assert.Contains("Recebemos os dados da sua Apólice", app.Phone.Do("tap frame (tap): Continuar"));
+            Assert.StartsWith("=== ResultadoCotacao", app.Phone.Do("tap OK"));
+
+            lock (app.Servidor.Memoria)
+            {
+                var renovacao = app.Servidor.Memoria.Renovacoes[p.Id];
+                Assert.Equal(p.Chave, renovacao.Chave);
+                Assert.Equal(new byte[] { 0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9 }, app.Servidor.Memoria.Arquivos[$"apolice-atual-{p.Id}"].Conteudo);
+            }
+        }
+    }
+}
