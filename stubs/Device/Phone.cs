@@ -3,14 +3,17 @@
 // them as a user would (tap, type, select, toggle, back, answer a dialog), and delivers what
 // reaches the phone from outside (a push notification, a deep link, the photo the camera or the
 // gallery returns). All of it runs on the phone's own UI thread; after each action the UI loop
-// runs until the app is idle. The device program and the tests drive the app through this class.
+// runs until the app is idle (no UI work, no HTTP request or UI timer still to come back). The
+// device program and the tests drive the app through this class.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics.Tracing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -25,14 +28,15 @@ using SeguroApp.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using Launcher = Xamarin.Essentials.Launcher;
 
 namespace SeguroApp.Device
 {
     public class Phone
     {
-        /// <summary>How long the app must have run no UI work to count as idle, and the most
-        /// one command waits for that.</summary>
+        /// <summary>How long the app must have run no UI work (nor waited on a request or a
+        /// timer) to count as idle, and the most one command waits for that.</summary>
         public TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(500);
         public TimeSpan MaxWait { get; set; } = TimeSpan.FromSeconds(15);
 
@@ -45,6 +49,7 @@ namespace SeguroApp.Device
         public bool Finished => HeadlessDevice.Finished;
 
         readonly Thread thread;
+        readonly Waits waits = new Waits();
         readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         List<Line> lines = new List<Line>();
         int launcherSeen, openUriSeen;
@@ -140,7 +145,7 @@ namespace SeguroApp.Device
                         try
                         {
                             action();
-                            if (!HeadlessDevice.Loop.RunUntilIdle(Quiet, MaxWait))
+                            if (!RunUntilIdle())
                                 output.AppendLine($"(the app was still busy after {MaxWait.TotalSeconds} s)");
                         }
                         catch (Exception e) when (!(e is PhoneException))
@@ -170,6 +175,21 @@ namespace SeguroApp.Device
                 done.Wait();
             }
             return output.ToString();
+        }
+
+        /// <summary>Runs the UI loop until the app is idle, waiting out its HTTP requests and UI
+        /// timers as a user waits out a spinner or a pause; false when MaxWait passed first.</summary>
+        bool RunUntilIdle()
+        {
+            var end = Environment.TickCount64 + (long)MaxWait.TotalMilliseconds;
+            while (true)
+            {
+                var left = end - Environment.TickCount64;
+                if (left <= 0 || !HeadlessDevice.Loop.RunUntilIdle(Quiet, TimeSpan.FromMilliseconds(left)))
+                    return false;
+                if (waits.Idle(Quiet))
+                    return true;
+            }
         }
 
         IEnumerable<Uri> OpenedSinceLastTime()
@@ -814,6 +834,69 @@ namespace SeguroApp.Device
         static string Quote(string text) => text == null ? "\"\"" : $"\"{text}\"";
 
         #endregion
+
+        /// <summary>
+        /// What the app waits on besides UI work: its HTTP requests (System.Net.Http's diagnostic
+        /// events) and the Task.Delay timers its UI thread started (the TPL's event source), and
+        /// when the last one ended (its answer may still be on its way to the UI thread). The
+        /// SignalR client's GETs are left out: they receive the live channel, and a long poll stays
+        /// open while the app is.
+        /// </summary>
+        class Waits : EventListener, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            readonly ConcurrentDictionary<object, bool> pending = new ConcurrentDictionary<object, bool>();
+            long lastEnded;
+
+            public Waits() => DiagnosticListener.AllListeners.Subscribe(this);
+
+            public bool Idle(TimeSpan quiet) => pending.IsEmpty && Environment.TickCount64 - Interlocked.Read(ref lastEnded) >= quiet.TotalMilliseconds;
+
+            void Ended(object wait)
+            {
+                if (!pending.ContainsKey(wait))
+                    return;
+                Interlocked.Exchange(ref lastEnded, Environment.TickCount64);
+                pending.TryRemove(wait, out _);
+            }
+
+            protected override void OnEventSourceCreated(EventSource source)
+            {
+                if (source.Name == "System.Threading.Tasks.TplEventSource")
+                    EnableEvents(source, EventLevel.Informational, (EventKeywords)8); // AsyncCausalityOperation
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                if (e.EventName == "TraceOperationBegin" && (string)e.Payload[1] == "Task.Delay" && HeadlessDevice.Loop?.IsUiThread == true)
+                    pending[e.Payload[0]] = true;
+                else if (e.EventName == "TraceOperationEnd")
+                    Ended(e.Payload[0]);
+            }
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(this);
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (!(e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) is HttpRequestMessage request))
+                    return;
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start" && !(request.Method == HttpMethod.Get && request.Headers.UserAgent.ToString().Contains("SignalR")))
+                    pending[request] = true;
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                    Ended(request);
+            }
+
+            public void OnCompleted()
+            {
+            }
+
+            public void OnError(Exception error)
+            {
+            }
+        }
 
         /// <summary>A user mistake (no such line, nothing to tap): shown, not a crash.</summary>
         class PhoneException : Exception

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
@@ -26,12 +25,9 @@ namespace SeguroApp.Tests.Jobs
 
         bool Registrado(string tipo, Func<string, bool> dados)
         {
-            // What the app posts without awaiting it may land a moment after the screen settles.
-            for (var i = 0; i < 50; i++, Thread.Sleep(100))
-                lock (app.Servidor.Memoria)
-                    if (app.Servidor.Memoria.Registros.Any(r => r.Tipo == tipo && dados(r.Dados)))
-                        return true;
-            return false;
+            // What the app posts without awaiting it has landed too: the phone waits out its requests.
+            lock (app.Servidor.Memoria)
+                return app.Servidor.Memoria.Registros.Any(r => r.Tipo == tipo && dados(r.Dados));
         }
 
         [Fact]
