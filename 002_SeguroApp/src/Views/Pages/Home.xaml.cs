@@ -36,8 +36,11 @@ namespace SeguroApp.Views.Pages
                 // does not also open the quotes list through CheckOpenResult.
                 DependencyService.Get<IChaveValorDB>().DeleteByKeyId("ChaveResultadoPronto");
                 var resultadoPage = new ResultadoCotacao(args);
-                // Pops back to this root page first, so the results page always lands directly
-                // above Home, whatever stack was open when the message arrived.
+                // Closes the open modals (the menu, say) and pops back to this root page first, so
+                // the results page always lands directly above Home, whatever stack was open when
+                // the message arrived.
+                while (Navigation.ModalStack.Count > 0)
+                    await Navigation.PopModalAsync(false);
                 await Navigation.PopToRootAsync(true);
                 await Navigation.PushAsync(resultadoPage);
             });
