@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Input;
 using PerfilApi.Domain.Model;
 
@@ -33,7 +34,11 @@ namespace SeguroApp.ViewModels
 
         private async System.Threading.Tasks.Task Voltar()
         {
-            await Navigation.PopModalAsync(true);
+            // The page is opened modally (flash offer) or pushed on the stack (standard card).
+            if (Navigation.ModalStack.LastOrDefault()?.BindingContext == this)
+                await Navigation.PopModalAsync(true);
+            else
+                await Navigation.PopAsync(true);
         }
     }
 }
