@@ -315,9 +315,11 @@ namespace SeguroApp.ViewModels
                 _ = Task.Run(() => DependencyService.Get<IAnalyticsService>().SendTag("Clicou em ver Resultados", perfilId, chave));
 
                 // The modal is popped before pushing, so ResultadoCotacao lands on the underlying
-                // navigation stack. It receives chave as a string together with perfilId.
+                // navigation stack (the open modal's, else the main page's), not through the popped
+                // page. It receives chave as a string together with perfilId.
                 await Navigation.PopModalAsync(true);
-                await Navigation.PushAsync(new Views.Pages.ResultadoCotacao(new ResultadoCotacaoViewModel { Chave = chave.ToString(), PerfilId = perfilId }));
+                var mainPage = Application.Current.MainPage;
+                await (mainPage.Navigation.ModalStack.LastOrDefault() ?? mainPage).Navigation.PushAsync(new Views.Pages.ResultadoCotacao(new ResultadoCotacaoViewModel { Chave = chave.ToString(), PerfilId = perfilId }));
 
             }
             catch (Exception e)
