@@ -300,6 +300,8 @@ namespace SeguroApp.ViewModels.Formularios
                 };
 
                 await DependencyService.Get<IRenovacaoServices>().SalvarDadosRenovacao(dadosRenovacao, ApoliceToByteArray);
+                // The quotes kept on the phone now say the policy was sent, so they are fetched anew.
+                await DependencyService.Get<ICotacaoServices>().GetCotacoes(cotacao.PerfilId, cotacao.Chave, true);
 
                 DependencyService.Get<IAnalyticsService>().TrackInfo("Dados Renovação Enviados");
                 // Fire-and-forget: the tag send is not awaited, and any failure in it does not
