@@ -73,12 +73,13 @@ namespace PerfilApi.Domain.Entities
         Processado = 1307,
 
         // Stages of a sold policy at the insurer (PROPOSTA_ASSINADA above is one of them; a proposal
-        // sent to the insurer is the one the quotes list shows as under analysis).
+        // sent to the insurer is the one the quotes list shows as under analysis, an issued policy
+        // the one it shows as "Apólice Emitida").
         CADASTRANDO = 1401,
         CALCULANDO_TARIFACAO = 1402,
         INICIANDO_ENVIO_PROPOSTA = 1403,
         PROPOSTA_ENVIADA = EmAnaliseProposta,
         EMITIDO_NA_SEGURADORA = 1405,
-        APOLICE_EMITIDA = 1406
+        APOLICE_EMITIDA = PagamentoAprovado
     }
 }

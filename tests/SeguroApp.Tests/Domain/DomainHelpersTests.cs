@@ -49,7 +49,7 @@ namespace SeguroApp.Tests.Domain
         [Fact]
         public void Status_EstadosNaoCompartilhamValor()
         {
-            var aliases = new[] { "Iniciado", "Rascunho", "Aguardando", "InProgress", "CotacaoPronta", "PROPOSTA_ASSINADA", "PROPOSTA_ENVIADA" };
+            var aliases = new[] { "Iniciado", "Rascunho", "Aguardando", "InProgress", "CotacaoPronta", "PROPOSTA_ASSINADA", "PROPOSTA_ENVIADA", "APOLICE_EMITIDA" };
             var valores = Enum.GetNames(typeof(Status)).Except(aliases).Select(n => (int)Enum.Parse(typeof(Status), n)).ToList();
             Assert.Equal(valores.Count, valores.Distinct().Count());
         }
