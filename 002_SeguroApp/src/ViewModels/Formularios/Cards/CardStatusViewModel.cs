@@ -189,6 +189,8 @@ namespace SeguroApp.ViewModels.Formularios.Cards
         public event OnDeleteTapped OnRefreshTapped;
 
         public ICommand RecalcularCommand { get; set; }
+        public ICommand AnalisarPropostaCommand { get; set; }
+        public ICommand ClonarCommand { get; set; }
 
         /// <summary>
         /// The card keeps the Perfil instance it is given. Status refreshes and recalculation
@@ -214,6 +216,8 @@ namespace SeguroApp.ViewModels.Formularios.Cards
             ActionCotacaoCommand = new Command(async () => await ExecuteCommandCotacao());
 
             RecalcularCommand = new Command(async () => await Recalcular());
+            AnalisarPropostaCommand = new Command(async () => await AnalisarProposta());
+            ClonarCommand = new Command(async () => await Clonar());
 
             // A vehicle type without a case leaves ImagemVeiculo null, so no image name is bound.
             switch (item.TipoVeiculo)
