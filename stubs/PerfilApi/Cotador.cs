@@ -79,7 +79,7 @@ namespace PerfilApi
             fatorRisco *= veiculo.Antifurto == "1" ? 0.96m : 1m;
             fatorRisco *= veiculo.KitGas == "1" ? 1.05m : 1m;
 
-            var dataExpiracao = DateTime.UtcNow.AddDays(7);
+            var dataExpiracao = DateTime.UtcNow.AddDays(dados.ValidadeCotacaoDias);
             var cotacoes = new List<Cotacao>();
             foreach (var seguradora in dados.Seguradoras)
             {

@@ -665,6 +665,8 @@ namespace PerfilApi
         public List<Fabricante> Fabricantes { get; set; }
         public List<VeiculoDados> Veiculos { get; set; }
         public Dictionary<string, decimal> TaxaPorTipoVeiculo { get; set; }
+        /// <summary>How long a calculated quote stays valid, in days (a fraction for a short run).</summary>
+        public double ValidadeCotacaoDias { get; set; }
         public List<SeguradoraDados> Seguradoras { get; set; }
         public Dictionary<string, string> FormasPagamento { get; set; }
         public List<BancoSeguradora> BancosSeguradora { get; set; }

@@ -41,7 +41,7 @@ namespace SeguroApp.Views.Questions.SeguradoAuto
                 retorno.Add(typeof(GeneroView), false);
                 retorno.Add(typeof(SeguradoEhCondutorPrincipalView), false);
                 retorno.Add(typeof(RelacaoSeguradoView), true);
-                retorno.Add(typeof(NomeView), true);
+                retorno.Add(typeof(NomeCondutorView), true);
                 retorno.Add(typeof(CpfView), true);
                 retorno.Add(typeof(GeneroCondutorView), true);
                 retorno.Add(typeof(DataNascimentoView), true);
