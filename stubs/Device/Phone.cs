@@ -69,7 +69,9 @@ namespace SeguroApp.Device
         /// </summary>
         public static Phone Start(out string output)
         {
+            // A phone's pt-BR shows two decimal digits; this machine's culture data gives three.
             var local = new CultureInfo("pt-BR");
+            local.NumberFormat.NumberDecimalDigits = 2;
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = local;
             Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
             var phone = new Phone();
@@ -557,13 +559,13 @@ namespace SeguroApp.Device
                     Add(LineKind.Tappable, imageButton, depth, $"image button {SourceOf(imageButton.Source)}{Disabled(imageButton)}");
                     return;
                 case Entry entry:
-                    Add(LineKind.Input, entry, depth, $"entry [{entry.Placeholder}] {Quote(entry.Text)}{(entry.IsPassword ? " (password)" : "")}{Disabled(entry)}{(entry.IsReadOnly ? " (read-only)" : "")}");
+                    Add(LineKind.Input, entry, depth, $"entry [{entry.Placeholder}] {Quote(entry.Text)}{(entry.IsPassword ? " (password)" : "")}{Disabled(entry)}{(entry.IsReadOnly ? " (read-only)" : "")}{Focused(entry)}");
                     return;
                 case Editor editor:
-                    Add(LineKind.Input, editor, depth, $"editor [{editor.Placeholder}] {Quote(editor.Text)}{Disabled(editor)}");
+                    Add(LineKind.Input, editor, depth, $"editor [{editor.Placeholder}] {Quote(editor.Text)}{Disabled(editor)}{Focused(editor)}");
                     return;
                 case SearchBar search:
-                    Add(LineKind.Input, search, depth, $"search [{search.Placeholder}] {Quote(search.Text)}");
+                    Add(LineKind.Input, search, depth, $"search [{search.Placeholder}] {Quote(search.Text)}{Focused(search)}");
                     return;
                 case Switch toggle:
                     Add(LineKind.Toggle, toggle, depth, $"switch {(toggle.IsToggled ? "on" : "off")}{Disabled(toggle)}");
@@ -590,7 +592,9 @@ namespace SeguroApp.Device
                     Add(LineKind.Input, stepper, depth, $"stepper {stepper.Value} ({stepper.Minimum}..{stepper.Maximum})");
                     return;
                 case WebView web:
-                    Add(LineKind.Text, web, depth, "web view " + (web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? $"(html, {html.Html?.Length ?? 0} characters)" : "(empty)"));
+                    var loaded = HeadlessDevice.LoadedUrl(web);
+                    Add(LineKind.Text, web, depth, "web view " + (web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? $"(html, {html.Html?.Length ?? 0} characters)" : "(empty)")
+                        + (loaded != null ? $" (its renderer loaded {loaded})" : ""));
                     return;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning)
@@ -830,6 +834,8 @@ namespace SeguroApp.Device
             text == null ? "" : transform == TextTransform.Uppercase ? text.ToUpperInvariant() : transform == TextTransform.Lowercase ? text.ToLowerInvariant() : text;
 
         static string Disabled(VisualElement element) => element.IsEnabled ? "" : " (disabled)";
+
+        static string Focused(VisualElement element) => HeadlessDevice.HasFocus(element) ? " (focused)" : "";
 
         static string Quote(string text) => text == null ? "\"\"" : $"\"{text}\"";
 

@@ -1,6 +1,7 @@
 // Stands in for Android.Views.View (the members renderers use: the context, focus, background
-// colour, visibility changes), ViewStates, and Android.Views.InputMethods.InputMethodManager
-// (the soft keyboard; it records the view it was last asked to show the keyboard for).
+// colour, visibility changes; one view at a time has the focus), ViewStates, and
+// Android.Views.InputMethods.InputMethodManager (the soft keyboard; it records the view it was
+// last asked to show the keyboard for).
 using Android.Content;
 using Android.Runtime;
 
@@ -24,11 +25,21 @@ namespace Android.Views
 
         public Graphics.Color BackgroundColor { get; private set; }
 
-        public bool IsFocused { get; private set; }
+        /// <summary>As in a window, one view at a time has the focus.</summary>
+        static View focused;
+
+        public bool IsFocused => focused == this;
 
         public void SetBackgroundColor(Graphics.Color color) => BackgroundColor = color;
 
-        public bool RequestFocus() => IsFocused = true;
+        public bool RequestFocus()
+        {
+            focused = this;
+            return true;
+        }
+
+        /// <summary>The view's visibility changed (the platform calls it when the view is shown).</summary>
+        internal void DispatchVisibilityChanged(ViewStates visibility) => OnVisibilityChanged(this, visibility);
 
         protected virtual void OnVisibilityChanged(View changedView, [GeneratedEnum] ViewStates visibility)
         {

@@ -33,7 +33,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             Application.SetCurrentApplication(application);
             HeadlessDevice.Platform?.Dispose();
-            HeadlessDevice.Platform = new HeadlessPlatform(application);
+            HeadlessDevice.Platform = new HeadlessPlatform(application, this);
             HeadlessDevice.Finished = false;
             HeadlessDevice.Loop.Post(application.SendStart);
             HeadlessDevice.Loop.Post(HeadlessDevice.Platform.UpdateShown);

@@ -1,7 +1,8 @@
 // Stands in for the phone itself: the answers a device gives (accounts, phone number, external
 // storage, theme) as settings the device program sets, what the app asked of the device
 // (opened URIs, analytics and UXCam events, the soft keyboard), and the screen: the UI loop to
-// pump, the page shown on top, and the alerts and action sheets waiting for an answer.
+// pump, the page shown on top, the alerts and action sheets waiting for an answer, and what the
+// renderers of the elements shown set (focus, a web view's URL).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,5 +45,16 @@ namespace Xamarin.Forms.Platform.Android
         /// answered yet, oldest first. Answer with SetResult (true/false for an alert, the button's
         /// text or null for a sheet).</summary>
         public static IReadOnlyList<object> PendingDialogs => Platform?.PendingDialogs() ?? new List<object>();
+
+        /// <summary>Whether the view the element's renderer made (or its native control) has the focus.</summary>
+        public static bool HasFocus(VisualElement element)
+        {
+            var renderer = Platform?.RendererOf(element);
+            return ((renderer as global::Android.Views.View)?.IsFocused ?? false) || ((renderer as INativeControlRenderer)?.NativeControl?.IsFocused ?? false);
+        }
+
+        /// <summary>The URL the native web view of the element's renderer loaded, if any.</summary>
+        public static string LoadedUrl(VisualElement element) =>
+            ((Platform?.RendererOf(element) as INativeControlRenderer)?.NativeControl as global::Android.Webkit.WebView)?.Url;
     }
 }

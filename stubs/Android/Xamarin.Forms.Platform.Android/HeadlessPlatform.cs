@@ -1,14 +1,17 @@
 // Stands in for Forms' Android Platform: the application's modal stack (it is the
 // Application's NavigationProxy.Inner, as on Android), IsPlatformEnabled on every element as it
 // is added, Appearing/Disappearing as the page shown changes (main page set, push, pop, modal
-// push and pop), a WebView's Navigating/Navigated as its Source loads, and the alerts and action
-// sheets pages send.
+// push and pop), a WebView's Navigating/Navigated as its Source loads, the alerts and action
+// sheets pages send, and, as Android creates them when an element is shown, the renderers
+// registered for the elements on the pages shown.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using Android.Content;
+using Android.Views;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
@@ -19,13 +22,21 @@ namespace Xamarin.Forms.Platform.Android
         readonly List<Page> _modals = new List<Page>();
         readonly List<object> _dialogs = new List<object>();
         readonly ConditionalWeakTable<Element, object> _watched = new ConditionalWeakTable<Element, object>();
+        readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> _renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+        readonly Context _context;
         List<Page> _shown = new List<Page>();
 
-        public HeadlessPlatform(Application application)
+        public HeadlessPlatform(Application application, Context context)
         {
             _application = application;
+            _context = context;
             application.NavigationProxy.Inner = this;
-            application.DescendantAdded += (sender, e) => Enable(e.Element);
+            application.DescendantAdded += (sender, e) =>
+            {
+                Enable(e.Element);
+                if (OnShownPage(e.Element))
+                    CreateRenderer(e.Element);
+            };
             application.PropertyChanged += OnApplicationPropertyChanged;
             if (application.MainPage != null)
                 Enable(application.MainPage);
@@ -85,15 +96,56 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        /// <summary>Raises Appearing/Disappearing for the pages that came on or left the screen.</summary>
+        /// <summary>Creates the renderers of the pages that came on the screen and raises
+        /// Appearing/Disappearing for the pages that came on or left it.</summary>
         public void UpdateShown()
         {
             var shown = ShownPages();
-            foreach (var page in _shown.Except(shown).Reverse())
-                page.SendDisappearing();
-            foreach (var page in shown.Except(_shown))
-                page.SendAppearing();
+            var left = _shown.Except(shown).Reverse().ToList();
+            var came = shown.Except(_shown).ToList();
             _shown = shown;
+            foreach (var page in came)
+                CreateRenderers(page);
+            foreach (var page in left)
+                page.SendDisappearing();
+            foreach (var page in came)
+                page.SendAppearing();
+        }
+
+        /// <summary>The renderer the platform created for the element, if any.</summary>
+        public IVisualElementRenderer RendererOf(VisualElement element) => _renderers.TryGetValue(element, out var renderer) ? renderer : null;
+
+        bool OnShownPage(Element element)
+        {
+            for (var each = element; each != null; each = each.Parent)
+                if (each is Page page)
+                    return _shown.Contains(page);
+            return false;
+        }
+
+        /// <summary>The renderers of the element and of what it holds, down to the pages not shown.</summary>
+        void CreateRenderers(Element element)
+        {
+            if (element is Page page && !_shown.Contains(page))
+                return;
+            CreateRenderer(element);
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                CreateRenderers(child);
+        }
+
+        /// <summary>As Android shows an element: the renderer registered for its type (the most
+        /// derived one) is created with the activity as its context, gets the element, and a
+        /// visible element's view becomes visible.</summary>
+        void CreateRenderer(Element element)
+        {
+            if (!(element is VisualElement visual) || _renderers.TryGetValue(visual, out _))
+                return;
+            var type = Registrar.Registered.GetHandlerTypeForObject(visual);
+            var renderer = type != null && typeof(IVisualElementRenderer).IsAssignableFrom(type) ? (IVisualElementRenderer)Activator.CreateInstance(type, _context) : null;
+            _renderers.Add(visual, renderer);
+            renderer?.SetElement(visual);
+            if (renderer != null && visual.IsVisible)
+                ((global::Android.Views.View)renderer).DispatchVisibilityChanged(ViewStates.Visible);
         }
 
         /// <summary>As the renderer's transition, a push ends once the page pushed has appeared.</summary>

@@ -1,7 +1,8 @@
 // Stands in for Forms' Android renderer bases (VisualElementRenderer, ViewRenderer and the
 // Entry, Editor, SearchBar, WebView and AppCompat NavigationPage renderers),
 // ElementChangedEventArgs and ExportRendererAttribute. Forms.Init registers exported renderers
-// as the real one does; SetElement creates the native control and raises OnElementChanged.
+// as the real one does; SetElement creates the native control and raises OnElementChanged. The
+// headless platform creates each shown element's registered renderer through IVisualElementRenderer.
 using System;
 using System.ComponentModel;
 using Android.Content;
@@ -33,7 +34,19 @@ namespace Xamarin.Forms.Platform.Android
         public TElement OldElement { get; }
     }
 
-    public class VisualElementRenderer<TElement> : global::Android.Views.View where TElement : VisualElement
+    /// <summary>What the platform calls on any element's renderer.</summary>
+    public interface IVisualElementRenderer
+    {
+        void SetElement(VisualElement element);
+    }
+
+    /// <summary>A renderer that shows its element through a native control.</summary>
+    interface INativeControlRenderer
+    {
+        global::Android.Views.View NativeControl { get; }
+    }
+
+    public class VisualElementRenderer<TElement> : global::Android.Views.View, IVisualElementRenderer where TElement : VisualElement
     {
         public VisualElementRenderer(Context context) : base(context)
         {
@@ -61,13 +74,15 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : global::Android.Views.View
+    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView>, INativeControlRenderer where TView : View where TNativeView : global::Android.Views.View
     {
         protected ViewRenderer(Context context) : base(context)
         {
         }
 
         public TNativeView Control { get; private set; }
+
+        global::Android.Views.View INativeControlRenderer.NativeControl => Control;
 
         protected abstract TNativeView CreateNativeControl();
 
