@@ -1,11 +1,17 @@
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Runtime.CompilerServices;
+using System.Text;
+using Newtonsoft.Json;
 using PerfilApi;
+using PerfilApi.Domain.Entities;
+using PerfilApi.Domain.Entities.Enums;
 using SeguroApp.Droid;
 using SeguroApp.Device;
 using Xamarin.Forms;
 using Xunit;
+using PerfilChave = PerfilApi.Domain.Model.PerfilChave;
 
 namespace SeguroApp.Tests.App
 {
@@ -43,6 +49,42 @@ namespace SeguroApp.Tests.App
                     navegacao.PopModalAsync(false);
                 navegacao.PopToRootAsync(false);
             });
+        }
+
+        /// <summary>
+        /// Sends a car profile for the insured nome to the backend's API as the app does; when
+        /// cotada, its quotes are computed by the backend's engine into its memory, ready.
+        /// </summary>
+        public PerfilChave Semear(string nome, bool cotada = true)
+        {
+            var memoria = Servidor.Memoria;
+            using (var http = new HttpClient { BaseAddress = new Uri(Servidor.BaseAddress) })
+            {
+                string Post(string rota, object o)
+                {
+                    var r = http.PostAsync("/api/" + rota, new StringContent(JsonConvert.SerializeObject(o), Encoding.UTF8, "application/json")).Result;
+                    r.EnsureSuccessStatusCode();
+                    return r.Content.ReadAsStringAsync().Result;
+                }
+                var p = JsonConvert.DeserializeObject<PerfilChave>(Post("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 }));
+                Post("VeiculoSegurado", new { PerfilId = p.Id, p.Chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
+                    Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
+                Post("Segurado", new { PerfilId = p.Id, p.Chave, Nome = nome, CpfCnpj = "529.982.247-25", CepResidencia = "01310-100", Celular = "(11) 98765-4321",
+                    DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18 });
+                Post("Seguro", new { PerfilId = p.Id, p.Chave, TipoSeguro = new { Key = "0", Value = "Seguro novo" } });
+                if (cotada)
+                {
+                    lock (memoria)
+                    {
+                        var perfil = memoria.Perfis[p.Id];
+                        memoria.Cotacoes[p.Chave] = Cotador.Calcular(perfil, memoria.Dados, TipoCotacao.CotacaoPadrao);
+                        perfil.Status = Status.CotacaoPronta;
+                        perfil.PossuiCotacoes = true;
+                        perfil.DataValidadeCalculo = memoria.Cotacoes[p.Chave][0].DataExpiracao;
+                    }
+                }
+                return p;
+            }
         }
 
         public void Dispose() => Servidor.Dispose();

@@ -81,6 +81,25 @@ namespace SeguroApp.Tests.Jobs
             return tela;
         }
 
+        /// <summary>Buys the insurer's quote by card, leaving the documents for later; returns the instalments screen.</summary>
+        string ComprarPorCartao(string seguradora)
+        {
+            Comprar(seguradora);
+            var parcelas = Fazer("select Cartão de Crédito", "tap Continuar", "type \"Nome impresso no cartão\" MARIA SOUZA",
+                "type \"Número do cartão\" 4111111111111111", "type \"Validade (MM/AA)\" 12/30", "tap Próximo");
+            Fazer("select 1X", "tap Próximo", "type \"Número\" 1500", "tap Próximo", "tap Enviar depois", "tap Enviar depois", "tap Confirmar compra");
+            return parcelas;
+        }
+
+        /// <summary>Taps the first line showing texto inside the profile's card in "Minhas cotações".</summary>
+        string NoCartao(string texto)
+        {
+            app.VoltarParaHome();
+            app.Phone.Do("tap Minhas cotações");
+            var cartao = app.Phone.Find("Segurado: Maria Souza");
+            return app.Phone.Do("tap " + app.Phone.Lines.Skip(cartao).First(l => l.Text.Contains(texto)).Number);
+        }
+
         [Fact]
         public void Comprar_PorDebitoEmConta_GuardaACompraEAbreOAcompanhamento()
         {
@@ -117,11 +136,9 @@ namespace SeguroApp.Tests.Jobs
         public void Acompanhar_VerPropostaAssinarEVerApolice()
         {
             // Bought by card, leaving the documents for later.
-            Comprar("Sompo Seguros");
-            var tela = Fazer("select Cartão de Crédito", "tap Continuar", "type \"Nome impresso no cartão\" MARIA SOUZA",
-                "type \"Número do cartão\" 4111111111111111", "type \"Validade (MM/AA)\" 12/30", "tap Próximo");
+            var tela = ComprarPorCartao("Sompo Seguros");
             Assert.StartsWith("=== ParcelasPage", tela);
-            Fazer("select 1X", "tap Próximo", "type \"Número\" 1500", "tap Próximo", "tap Enviar depois", "tap Enviar depois", "tap Confirmar compra");
+            Assert.Matches(@"item: 2X de [\d.]+,\d{2}( |\n)", tela);
             tela = app.Phone.Do("tap Acompanhar solicitação");
             Assert.Contains("Clique e Assine a proposta", tela);
 
@@ -131,6 +148,14 @@ namespace SeguroApp.Tests.Jobs
             Assert.Contains("Proposta assinada.", tela);
             Assert.Contains("Visualizar apólice emitida", tela);
             Assert.Contains($"opened outside the app: {app.Servidor.BaseAddress}/arquivos/apolice-{perfil.Id}.txt", app.Phone.Do("tap Apólice"));
+
+            // The issued policy's card leads to the follow-up.
+            app.VoltarParaHome();
+            app.Phone.Do("tap Minhas cotações");
+            Assert.Contains("item: Apólice Emitida | Segurado: Maria Souza", app.Phone.Lines[app.Phone.Find("Segurado: Maria Souza") - 1].Text);
+            tela = NoCartao("ACOMPANHAR SOLICITAÇÃO");
+            Assert.StartsWith("=== AcompanhamentoSeguroPage", tela);
+            Assert.Contains("Visualizar apólice emitida", tela);
 
             lock (app.Servidor.Memoria)
             {
@@ -155,13 +180,39 @@ namespace SeguroApp.Tests.Jobs
             tela = app.Phone.Do("select Tirar Foto");
             Assert.Contains("Confira a Apólice do Seguro Atual", tela);
             Assert.Contains("Recebemos os dados da sua Apólice", app.Phone.Do("tap frame (tap): Continuar"));
-            Assert.StartsWith("=== ResultadoCotacao", app.Phone.Do("tap OK"));
+            tela = app.Phone.Do("tap OK");
+            Assert.StartsWith("=== ResultadoCotacao", tela);
+            Assert.Contains("DADOS ENVIADOS", tela);
+            Assert.DoesNotContain("ENVIAR DADOS", tela);
 
             lock (app.Servidor.Memoria)
             {
                 var renovacao = app.Servidor.Memoria.Renovacoes[p.Id];
                 Assert.Equal(p.Chave, renovacao.Chave);
                 Assert.Equal(new byte[] { 0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9 }, app.Servidor.Memoria.Arquivos[$"apolice-atual-{p.Id}"].Conteudo);
+            }
+        }
+
+        [Fact]
+        public void AnalisarProposta_RecusarComMotivo_ChegaAoServidor()
+        {
+            ComprarPorCartao("Liberty Seguros");
+
+            Assert.StartsWith("=== AssinarPropostaPage (modal)", NoCartao("ANALISAR PROPOSTA"));
+            var tela = app.Phone.Do("tap Continuar");
+            var pdfs = System.IO.Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents", "pdfjs");
+            Assert.Contains("(its renderer loaded file:///android_asset/pdfjs/web/viewer.html?file=" + System.Net.WebUtility.UrlEncode(pdfs + "/"), tela);
+
+            Assert.Contains("Qual o Motivo da recusa?", app.Phone.Do("tap RECUSAR PROPOSTA"));
+            app.Phone.Do("select Desistiu do seguro");
+            Assert.Contains("Sua proposta foi recusada!!", app.Phone.Do("tap Continuar"));
+
+            lock (app.Servidor.Memoria)
+            {
+                var recusa = app.Servidor.Memoria.Assinaturas.Last(a => a.Chave == perfil.Chave);
+                Assert.Equal("Desistiu do seguro", recusa.Motivo);
+                Assert.NotNull(recusa.DataRecusa);
+                Assert.Equal(Status.NaoVendido, app.Servidor.Memoria.Perfis[perfil.Id].Status);
             }
         }
     }

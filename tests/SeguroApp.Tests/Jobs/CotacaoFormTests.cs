@@ -77,6 +77,25 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
+        public void CotacaoEmpresa_PedeONomeDoCondutorPrincipal()
+        {
+            AteCombustivel();
+            Do("select Flex", "type \"00000-000\" 01310-100", "tap Continuar", "tap Continuar",
+                "type \"Nome\" Empresa Formulario Ltda", "tap Continuar", "toggle switch", "type \"CPF/CNPJ\" 11222333000181", "tap Continuar",
+                "type \"dd/mm/aaaa\" 10/01/2000", "tap Continuar", "type \"00000-000\" 01310-100", "tap Continuar",
+                "type 6 Eng", "select Engenheiro(a)", "type \"E-mail\" empresa@example.com", "tap Continuar",
+                "type \"(00)00000-0000\" 11987654321", "tap Continuar", "tap Continuar");
+
+            Assert.Contains("Qual o Nome do condutor principal?", Do("select Sócio(a)"));
+            var tela = Do("type \"Nome\" Joao Condutor", "tap Continuar", "type \"000.000.000-00\" 52998224725", "tap Continuar",
+                "select Masculino", "type \"dd/mm/aaaa\" 20/05/1980", "tap Continuar", "select Casado(a)", "tap Continuar");
+
+            Assert.Contains("Você preencheu os dados do segurado!", tela);
+            lock (Memoria)
+                Assert.Equal("Joao Condutor", Memoria.Perfis.Values.Single(p => p.Segurado?.Nome == "Empresa Formulario Ltda").CondutorPrincipal.Nome);
+        }
+
+        [Fact]
         public void ListaDeOpcoes_VemDoServidor_EFicaGuardada()
         {
             var original = Memoria.Dados.Configuracoes["Combustivel"];

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
 using PerfilApi;
 using PerfilApi.Domain.Entities;
 using PerfilApi.Domain.Entities.Enums;
@@ -18,8 +15,8 @@ namespace SeguroApp.Tests.Jobs
 {
     // My quotes (cards, continue, delete, recalculate), the results (list, search, filter, compare,
     // details, custom coverage) and the ways the results open (push, pending result, link). Each
-    // test sends its own profile to the backend's API as the app does; its quotes are computed by
-    // the backend's engine into its memory, and the app takes the profile through its link.
+    // test sends its own profile to the backend's API as the app does (AppFixture.Semear), and the
+    // app takes the profile through its link.
     [Collection("App")]
     public class CotacoesResultadosTests
     {
@@ -27,37 +24,6 @@ namespace SeguroApp.Tests.Jobs
         public CotacoesResultadosTests(AppFixture app) { this.app = app; }
 
         Memoria Memoria => app.Servidor.Memoria;
-
-        PerfilChave Semear(string nome, bool cotada = true)
-        {
-            using (var http = new HttpClient { BaseAddress = new Uri(app.Servidor.BaseAddress) })
-            {
-                string Post(string rota, object o)
-                {
-                    var r = http.PostAsync("/api/" + rota, new StringContent(JsonConvert.SerializeObject(o), Encoding.UTF8, "application/json")).Result;
-                    r.EnsureSuccessStatusCode();
-                    return r.Content.ReadAsStringAsync().Result;
-                }
-                var p = JsonConvert.DeserializeObject<PerfilChave>(Post("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 }));
-                Post("VeiculoSegurado", new { PerfilId = p.Id, p.Chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
-                    Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
-                Post("Segurado", new { PerfilId = p.Id, p.Chave, Nome = nome, CpfCnpj = "529.982.247-25", CepResidencia = "01310-100", Celular = "(11) 98765-4321",
-                    DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18 });
-                Post("Seguro", new { PerfilId = p.Id, p.Chave, TipoSeguro = new { Key = "0", Value = "Seguro novo" } });
-                if (cotada)
-                {
-                    lock (Memoria)
-                    {
-                        var perfil = Memoria.Perfis[p.Id];
-                        Memoria.Cotacoes[p.Chave] = Cotador.Calcular(perfil, Memoria.Dados, TipoCotacao.CotacaoPadrao);
-                        perfil.Status = Status.CotacaoPronta;
-                        perfil.PossuiCotacoes = true;
-                        perfil.DataValidadeCalculo = Memoria.Cotacoes[p.Chave][0].DataExpiracao;
-                    }
-                }
-                return p;
-            }
-        }
 
         string Link(PerfilChave p)
         {
@@ -80,7 +46,7 @@ namespace SeguroApp.Tests.Jobs
 
         string Resultados(string nome)
         {
-            Link(Semear(nome));
+            Link(app.Semear(nome));
             MinhasCotacoes();
             return NoCartao(nome, "VISUALIZAR RESULTADO");
         }
@@ -98,7 +64,7 @@ namespace SeguroApp.Tests.Jobs
         [Fact]
         public void B3_LinkTrazOPerfil_EJ2_MinhasCotacoesMostraSeuStatus()
         {
-            var tela = Link(Semear("Lia Link"));
+            var tela = Link(app.Semear("Lia Link"));
 
             Assert.StartsWith("=== Cotacoes", tela);
             Assert.Contains("item: Cotação Pronta | Segurado: Lia Link", tela);
@@ -110,7 +76,7 @@ namespace SeguroApp.Tests.Jobs
         [Fact]
         public void J3_ContinuarPreenchimento_AbreOFormularioComOPerfilGuardado()
         {
-            Link(Semear("Bia Rascunho", cotada: false));
+            Link(app.Semear("Bia Rascunho", cotada: false));
             Assert.Contains("item: Em preenchimento | Segurado: Bia Rascunho", MinhasCotacoes());
 
             Assert.StartsWith("=== FormularioAutoPage", NoCartao("Bia Rascunho", "CONTINUAR PREENCHIMENTO"));
@@ -120,9 +86,33 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
+        public void ClonarCotacao_AbreOFormularioPreenchido_EAoTerminarHaDoisCartoes()
+        {
+            Link(app.Semear("Clara Clone"));
+            MinhasCotacoes();
+            Assert.Contains("Deseja criar uma nova cotação com base no perfil selecionado?", NoCartao("Clara Clone", "CLONAR COTAÇÃO"));
+            Assert.StartsWith("=== FormularioAutoPage", app.Phone.Do("answer SIM"));
+
+            string tela = null;
+            foreach (var comando in new[] { "select Somente eu que utilizo", "tap Continuar", "select NÃO", "select FIAT", "select ARGO", "select DRIVE",
+                "select \"2022\"", "select \"2022\"", "select Flex", "type \"00000-000\" 01310-100", "tap Continuar", "tap Continuar" })
+                tela = app.Phone.Do(comando);
+            Assert.Contains("entry [Nome] \"Clara Clone\"", tela);
+            foreach (var comando in new[] { "tap Continuar", "tap Continuar",
+                "select Feminino", "tap Continuar", "tap Continuar", "select Solteiro(a)", "type 6 Eng", "select Engenheiro(a)", "type \"E-mail\" clara@example.com",
+                "tap Continuar", "type \"(00)00000-0000\" 11987654321", "tap Continuar", "tap Continuar", "tap Continuar", "select Seguro novo", "select Apartamento", "select Sim, com portão automático",
+                "select 1 veículo", "select Entre 15 e 50", "type [0] 0", "tap Continuar", "select WhatsApp", "toggle checkbox", "tap Continuar" })
+                tela = app.Phone.Do(comando);
+            Assert.Contains("Sua cotação está pronta!", EsperarPor("VER RESULTADOS"));
+
+            tela = MinhasCotacoes();
+            Assert.Equal(2, Regex.Matches(tela, @"item: Cotação Pronta \| Segurado: Clara Clone").Count);
+        }
+
+        [Fact]
         public void J4_ExcluirCotacao_TiraOCartao()
         {
-            Link(Semear("Duda Exclui", cotada: false));
+            Link(app.Semear("Duda Exclui", cotada: false));
             MinhasCotacoes();
 
             Assert.Contains("Deseja excluir sua cotação?", NoCartao("Duda Exclui", "image close"));
@@ -133,7 +123,7 @@ namespace SeguroApp.Tests.Jobs
         [Fact]
         public void J5_RecalcularCotacaoExpirada_MostraOsNovosResultados()
         {
-            var p = Semear("Rui Recalcula");
+            var p = app.Semear("Rui Recalcula");
             Link(p);
             MinhasCotacoes();
             Assert.Contains("Franquia reduzida", NoCartao("Rui Recalcula", "VISUALIZAR RESULTADO"));
@@ -194,21 +184,23 @@ namespace SeguroApp.Tests.Jobs
             Assert.StartsWith("=== HelpCoberturaModalPage", tela);
             Assert.Contains("tabela fipe", tela);
             Assert.StartsWith("=== ResultadoCotacaoDetailPage", app.Phone.Do("back"));
+            Assert.StartsWith("=== ResultadoCotacao \"Resultados\"", app.Phone.Do("tap image button close"));
         }
 
         [Fact]
         public void J8_CustomizarCobertura_RecotaEMostraAsCustomizadas()
         {
             Resultados("Caio Customiza");
+            app.Phone.Do("tap " + app.Phone.Lines.First(l => l.Text.StartsWith("grid (tap)")).Number);
 
-            Assert.StartsWith("=== CustomizarCoberturaPage", app.Phone.Do("tap Customizar"));
+            Assert.StartsWith("=== CustomizarCoberturaPage", app.Phone.Do("tap CUSTOMIZAR"));
             app.Phone.Do("type 7 10");
             foreach (var comando in new[] { "tap Continuar", "select Guincho 200 km", "select NÃO", "select Vidros, faróis e lanternas", "select 7 dias" })
                 app.Phone.Do(comando);
             EsperarPor("VER RESULTADOS");
             var tela = app.Phone.Do("tap VER RESULTADOS");
 
-            Assert.StartsWith("=== ResultadoCotacao", tela);
+            Assert.StartsWith("=== ResultadoCotacao \"Resultados\"", tela);
             Assert.Contains("Encontramos as 5 cotações para seu perfil.", tela);
             Assert.All(Itens(tela), l => Assert.Contains("| Customizada |", l));
             Assert.Contains("Assistência: Guincho 200 km Carro Reserva: 7 dias Vidros: Vidros, faróis e lanternas", tela);
@@ -220,7 +212,7 @@ namespace SeguroApp.Tests.Jobs
         [InlineData("opened")]
         public void B1_PushDeResultadoPronto_AbreOsResultados(string modo)
         {
-            var p = Semear("Nina Push " + modo);
+            var p = app.Semear("Nina Push " + modo);
             app.VoltarParaHome();
 
             var tela = app.Phone.Do($"push {p.Chave} {modo}");
@@ -232,7 +224,7 @@ namespace SeguroApp.Tests.Jobs
         [Fact]
         public void B2_ResultadoPendente_AbreQuandoAHomeAparece()
         {
-            var p = Semear("Olga Pendente");
+            var p = app.Semear("Olga Pendente");
             MinhasCotacoes();
             app.Phone.Run(() => DependencyService.Get<IChaveValorDB>().AddItem(new ChaveValor { Key = "ChaveResultadoPronto", KeyId = "ChaveResultadoPronto", Value = p.Chave.ToString() }));
 

@@ -81,7 +81,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void Menu_MostraOsItens_AbreCotacoes_EHomeOFecha()
+        public void Menu_MostraOsItens_AbreCotacoes_EHomeOFecha_EResultadosAbremSobreAHome()
         {
             app.VoltarParaHome();
 
@@ -94,6 +94,26 @@ namespace SeguroApp.Tests.Jobs
                 Assert.Contains("item: " + item, menu);
             Assert.StartsWith("=== Cotacoes (modal)", cotacoes);
             Assert.StartsWith("=== Home", home);
+
+            // A quote's results, from the menu's Cotações, and a result push land above Home, the menu closed.
+            var p = app.Semear("Rita Menu");
+            lock (app.Servidor.Memoria) app.Servidor.Memoria.Perfis[p.Id].DataValidadeCalculo = DateTime.UtcNow.AddDays(-1);
+            app.VoltarParaHome();
+            app.Phone.Do($"link https://app.example/cotacao/{p.Id}/{p.Chave}");
+            app.VoltarParaHome();
+            app.Phone.Do("tap image menu");
+            app.Phone.Do("tap item: Cotações");
+            var cartao = app.Phone.Find("Segurado: Rita Menu");
+            app.Phone.Do("tap " + app.Phone.Lines.Skip(cartao).First(l => l.Text.Contains("RECALCULAR")).Number);
+            var tela = app.Phone.Do("answer SIM");
+            for (var i = 0; i < 20 && !tela.Contains("VER RESULTADOS"); i++)
+                tela = app.Phone.Do("wait 1");
+
+            Assert.StartsWith("=== ResultadoCotacao \"Resultados\" [<- back] ===", app.Phone.Do("tap VER RESULTADOS"));
+
+            app.VoltarParaHome();
+            app.Phone.Do("tap image menu");
+            Assert.StartsWith("=== ResultadoCotacao \"Resultados\" [<- back] ===", app.Phone.Do($"push {p.Chave}"));
         }
 
         [Fact]
