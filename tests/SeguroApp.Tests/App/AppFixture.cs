@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -51,6 +52,17 @@ namespace SeguroApp.Tests.App
             });
         }
 
+        /// <summary>Posts o as JSON to the backend's /api/rota, as the app does, and reads the answer.</summary>
+        public T Post<T>(string rota, object o)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(Servidor.BaseAddress) })
+            {
+                var r = http.PostAsync("/api/" + rota, new StringContent(JsonConvert.SerializeObject(o), Encoding.UTF8, "application/json")).Result;
+                r.EnsureSuccessStatusCode();
+                return JsonConvert.DeserializeObject<T>(r.Content.ReadAsStringAsync().Result);
+            }
+        }
+
         /// <summary>
         /// Sends a car profile for the insured nome to the backend's API as the app does; when
         /// cotada, its quotes are computed by the backend's engine into its memory, ready.
@@ -58,33 +70,38 @@ namespace SeguroApp.Tests.App
         public PerfilChave Semear(string nome, bool cotada = true)
         {
             var memoria = Servidor.Memoria;
-            using (var http = new HttpClient { BaseAddress = new Uri(Servidor.BaseAddress) })
+            var p = Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 });
+            Post<object>("VeiculoSegurado", new { PerfilId = p.Id, p.Chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
+                Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
+            Post<object>("Segurado", new { PerfilId = p.Id, p.Chave, Nome = nome, CpfCnpj = "529.982.247-25", CepResidencia = "01310-100", Celular = "(11) 98765-4321",
+                DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18 });
+            Post<object>("Seguro", new { PerfilId = p.Id, p.Chave, TipoSeguro = new { Key = "0", Value = "Seguro novo" } });
+            if (cotada)
             {
-                string Post(string rota, object o)
+                lock (memoria)
                 {
-                    var r = http.PostAsync("/api/" + rota, new StringContent(JsonConvert.SerializeObject(o), Encoding.UTF8, "application/json")).Result;
-                    r.EnsureSuccessStatusCode();
-                    return r.Content.ReadAsStringAsync().Result;
+                    var perfil = memoria.Perfis[p.Id];
+                    memoria.Cotacoes[p.Chave] = Cotador.Calcular(perfil, memoria.Dados, TipoCotacao.CotacaoPadrao);
+                    perfil.Status = Status.CotacaoPronta;
+                    perfil.PossuiCotacoes = true;
+                    perfil.DataValidadeCalculo = memoria.Cotacoes[p.Chave][0].DataExpiracao;
                 }
-                var p = JsonConvert.DeserializeObject<PerfilChave>(Post("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 }));
-                Post("VeiculoSegurado", new { PerfilId = p.Id, p.Chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
-                    Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
-                Post("Segurado", new { PerfilId = p.Id, p.Chave, Nome = nome, CpfCnpj = "529.982.247-25", CepResidencia = "01310-100", Celular = "(11) 98765-4321",
-                    DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18 });
-                Post("Seguro", new { PerfilId = p.Id, p.Chave, TipoSeguro = new { Key = "0", Value = "Seguro novo" } });
-                if (cotada)
-                {
-                    lock (memoria)
-                    {
-                        var perfil = memoria.Perfis[p.Id];
-                        memoria.Cotacoes[p.Chave] = Cotador.Calcular(perfil, memoria.Dados, TipoCotacao.CotacaoPadrao);
-                        perfil.Status = Status.CotacaoPronta;
-                        perfil.PossuiCotacoes = true;
-                        perfil.DataValidadeCalculo = memoria.Cotacoes[p.Chave][0].DataExpiracao;
-                    }
-                }
-                return p;
             }
+            return p;
+        }
+
+        /// <summary>Opens "Minhas cotações" from Home.</summary>
+        public string MinhasCotacoes()
+        {
+            VoltarParaHome();
+            return Phone.Do("tap Minhas cotações");
+        }
+
+        /// <summary>Taps the first line showing texto inside the card of the insured nome.</summary>
+        public string NoCartao(string nome, string texto)
+        {
+            var cartao = Phone.Find("Segurado: " + nome);
+            return Phone.Do("tap " + Phone.Lines.Skip(cartao).First(l => l.Text.Contains(texto)).Number);
         }
 
         public void Dispose() => Servidor.Dispose();

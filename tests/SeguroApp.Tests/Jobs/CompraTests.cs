@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Threading;
-using Newtonsoft.Json;
 using PerfilApi.Domain.Entities;
 using SeguroApp.Tests.App;
 using Xunit;
@@ -26,30 +23,20 @@ namespace SeguroApp.Tests.Jobs
         {
             if (perfil != null)
                 return perfil;
-            PerfilChave p;
-            using (var http = new HttpClient { BaseAddress = new Uri(app.Servidor.BaseAddress) })
-            {
-                T Post<T>(string rota, object o)
-                {
-                    var r = http.PostAsync("/api/" + rota, new StringContent(JsonConvert.SerializeObject(o), Encoding.UTF8, "application/json")).Result;
-                    r.EnsureSuccessStatusCode();
-                    return JsonConvert.DeserializeObject<T>(r.Content.ReadAsStringAsync().Result);
-                }
-                p = Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 });
-                var (id, chave) = (p.Id, p.Chave);
-                Post<object>("VeiculoSegurado", new { PerfilId = id, Chave = chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
-                    Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
-                Post<object>("Segurado", new { PerfilId = id, Chave = chave, Nome = "Maria Souza", CpfCnpj = "529.982.247-25", CepResidencia = "01310-100",
-                    DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18,
-                    Email = "maria@example.com", Celular = "(11) 98888-7777", Genero = new { Key = "F" }, EstadoCivil = new { Key = "1" } });
-                Post<object>("SeguroRenovacao", new { PerfilId = id, Chave = chave, SeguradoraId = new { Key = "1", Value = "Azul Seguros" } });
-                Post<object>("Seguro", new { PerfilId = id, Chave = chave, TipoSeguro = new { Key = "1", Value = "Renovação" },
-                    GaragemResidencia = new { Key = "1" }, KmMensal = new { Key = "500" } });
-                Post<object>("EnviarCorretor", new { Id = id, Chave = chave });
-                // The quote waits up to 10 s for a listener on the live channel.
-                for (var i = 0; i < 300 && !Cotado(chave); i++)
-                    Thread.Sleep(100);
-            }
+            var p = app.Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 });
+            var (id, chave) = (p.Id, p.Chave);
+            app.Post<object>("VeiculoSegurado", new { PerfilId = id, Chave = chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
+                Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
+            app.Post<object>("Segurado", new { PerfilId = id, Chave = chave, Nome = "Maria Souza", CpfCnpj = "529.982.247-25", CepResidencia = "01310-100",
+                DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18,
+                Email = "maria@example.com", Celular = "(11) 98888-7777", Genero = new { Key = "F" }, EstadoCivil = new { Key = "1" } });
+            app.Post<object>("SeguroRenovacao", new { PerfilId = id, Chave = chave, SeguradoraId = new { Key = "1", Value = "Azul Seguros" } });
+            app.Post<object>("Seguro", new { PerfilId = id, Chave = chave, TipoSeguro = new { Key = "1", Value = "Renovação" },
+                GaragemResidencia = new { Key = "1" }, KmMensal = new { Key = "500" } });
+            app.Post<object>("EnviarCorretor", new { Id = id, Chave = chave });
+            // The quote waits up to 10 s for a listener on the live channel.
+            for (var i = 0; i < 300 && !Cotado(chave); i++)
+                Thread.Sleep(100);
             app.VoltarParaHome();
             app.Phone.Do($"link https://app.example/perfil/{p.Id}/{p.Chave}");
             return perfil = p;
@@ -89,15 +76,6 @@ namespace SeguroApp.Tests.Jobs
                 "type \"Número do cartão\" 4111111111111111", "type \"Validade (MM/AA)\" 12/30", "tap Próximo");
             Fazer("select 1X", "tap Próximo", "type \"Número\" 1500", "tap Próximo", "tap Enviar depois", "tap Enviar depois", "tap Confirmar compra");
             return parcelas;
-        }
-
-        /// <summary>Taps the first line showing texto inside the profile's card in "Minhas cotações".</summary>
-        string NoCartao(string texto)
-        {
-            app.VoltarParaHome();
-            app.Phone.Do("tap Minhas cotações");
-            var cartao = app.Phone.Find("Segurado: Maria Souza");
-            return app.Phone.Do("tap " + app.Phone.Lines.Skip(cartao).First(l => l.Text.Contains(texto)).Number);
         }
 
         [Fact]
@@ -150,10 +128,8 @@ namespace SeguroApp.Tests.Jobs
             Assert.Contains($"opened outside the app: {app.Servidor.BaseAddress}/arquivos/apolice-{perfil.Id}.txt", app.Phone.Do("tap Apólice"));
 
             // The issued policy's card leads to the follow-up.
-            app.VoltarParaHome();
-            app.Phone.Do("tap Minhas cotações");
-            Assert.Contains("item: Apólice Emitida | Segurado: Maria Souza", app.Phone.Lines[app.Phone.Find("Segurado: Maria Souza") - 1].Text);
-            tela = NoCartao("ACOMPANHAR SOLICITAÇÃO");
+            Assert.Contains("item: Apólice Emitida | Segurado: Maria Souza", app.MinhasCotacoes());
+            tela = app.NoCartao("Maria Souza", "ACOMPANHAR SOLICITAÇÃO");
             Assert.StartsWith("=== AcompanhamentoSeguroPage", tela);
             Assert.Contains("Visualizar apólice emitida", tela);
 
@@ -198,7 +174,8 @@ namespace SeguroApp.Tests.Jobs
         {
             ComprarPorCartao("Liberty Seguros");
 
-            Assert.StartsWith("=== AssinarPropostaPage (modal)", NoCartao("ANALISAR PROPOSTA"));
+            app.MinhasCotacoes();
+            Assert.StartsWith("=== AssinarPropostaPage (modal)", app.NoCartao("Maria Souza", "ANALISAR PROPOSTA"));
             var tela = app.Phone.Do("tap Continuar");
             var pdfs = System.IO.Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents", "pdfjs");
             Assert.Contains("(its renderer loaded file:///android_asset/pdfjs/web/viewer.html?file=" + System.Net.WebUtility.UrlEncode(pdfs + "/"), tela);

@@ -31,24 +31,11 @@ namespace SeguroApp.Tests.Jobs
             return app.Phone.Do($"link https://app.example/cotacao/{p.Id}/{p.Chave}");
         }
 
-        string MinhasCotacoes()
-        {
-            app.VoltarParaHome();
-            return app.Phone.Do("tap Minhas cotações");
-        }
-
-        /// <summary>Taps the first line showing texto inside the card of the insured nome.</summary>
-        string NoCartao(string nome, string texto)
-        {
-            var cartao = app.Phone.Find("Segurado: " + nome);
-            return app.Phone.Do("tap " + app.Phone.Lines.Skip(cartao).First(l => l.Text.Contains(texto)).Number);
-        }
-
         string Resultados(string nome)
         {
             Link(app.Semear(nome));
-            MinhasCotacoes();
-            return NoCartao(nome, "VISUALIZAR RESULTADO");
+            app.MinhasCotacoes();
+            return app.NoCartao(nome, "VISUALIZAR RESULTADO");
         }
 
         string EsperarPor(string texto)
@@ -69,7 +56,7 @@ namespace SeguroApp.Tests.Jobs
             Assert.StartsWith("=== Cotacoes", tela);
             Assert.Contains("item: Cotação Pronta | Segurado: Lia Link", tela);
 
-            tela = MinhasCotacoes();
+            tela = app.MinhasCotacoes();
             Assert.Contains("item: Cotação Pronta | Segurado: Lia Link Fabricante: FIAT Versão: DRIVE 1.0 FLEX 6V 5P | VISUALIZAR", tela);
         }
 
@@ -77,9 +64,9 @@ namespace SeguroApp.Tests.Jobs
         public void J3_ContinuarPreenchimento_AbreOFormularioComOPerfilGuardado()
         {
             Link(app.Semear("Bia Rascunho", cotada: false));
-            Assert.Contains("item: Em preenchimento | Segurado: Bia Rascunho", MinhasCotacoes());
+            Assert.Contains("item: Em preenchimento | Segurado: Bia Rascunho", app.MinhasCotacoes());
 
-            Assert.StartsWith("=== FormularioAutoPage", NoCartao("Bia Rascunho", "CONTINUAR PREENCHIMENTO"));
+            Assert.StartsWith("=== FormularioAutoPage", app.NoCartao("Bia Rascunho", "CONTINUAR PREENCHIMENTO"));
             app.Phone.Do("select Somente eu que utilizo");
             app.Phone.Do("tap Continuar");
             Assert.Contains("entry [ABC-1234] \"ABC-1D23\"", app.Phone.Do("select SIM"));
@@ -89,8 +76,8 @@ namespace SeguroApp.Tests.Jobs
         public void ClonarCotacao_AbreOFormularioPreenchido_EAoTerminarHaDoisCartoes()
         {
             Link(app.Semear("Clara Clone"));
-            MinhasCotacoes();
-            Assert.Contains("Deseja criar uma nova cotação com base no perfil selecionado?", NoCartao("Clara Clone", "CLONAR COTAÇÃO"));
+            app.MinhasCotacoes();
+            Assert.Contains("Deseja criar uma nova cotação com base no perfil selecionado?", app.NoCartao("Clara Clone", "CLONAR COTAÇÃO"));
             Assert.StartsWith("=== FormularioAutoPage", app.Phone.Do("answer SIM"));
 
             string tela = null;
@@ -105,7 +92,7 @@ namespace SeguroApp.Tests.Jobs
                 tela = app.Phone.Do(comando);
             Assert.Contains("Sua cotação está pronta!", EsperarPor("VER RESULTADOS"));
 
-            tela = MinhasCotacoes();
+            tela = app.MinhasCotacoes();
             Assert.Equal(2, Regex.Matches(tela, @"item: Cotação Pronta \| Segurado: Clara Clone").Count);
         }
 
@@ -113,11 +100,11 @@ namespace SeguroApp.Tests.Jobs
         public void J4_ExcluirCotacao_TiraOCartao()
         {
             Link(app.Semear("Duda Exclui", cotada: false));
-            MinhasCotacoes();
+            app.MinhasCotacoes();
 
-            Assert.Contains("Deseja excluir sua cotação?", NoCartao("Duda Exclui", "image close"));
+            Assert.Contains("Deseja excluir sua cotação?", app.NoCartao("Duda Exclui", "image close"));
             Assert.DoesNotContain("Duda Exclui", app.Phone.Do("answer SIM"));
-            Assert.DoesNotContain("Duda Exclui", MinhasCotacoes());
+            Assert.DoesNotContain("Duda Exclui", app.MinhasCotacoes());
         }
 
         [Fact]
@@ -125,12 +112,12 @@ namespace SeguroApp.Tests.Jobs
         {
             var p = app.Semear("Rui Recalcula");
             Link(p);
-            MinhasCotacoes();
-            Assert.Contains("Franquia reduzida", NoCartao("Rui Recalcula", "VISUALIZAR RESULTADO"));
+            app.MinhasCotacoes();
+            Assert.Contains("Franquia reduzida", app.NoCartao("Rui Recalcula", "VISUALIZAR RESULTADO"));
             lock (Memoria) Memoria.Perfis[p.Id].DataValidadeCalculo = DateTime.UtcNow.AddDays(-1);
 
-            Assert.Contains("item: Expirado | Segurado: Rui Recalcula", MinhasCotacoes());
-            Assert.Contains("Deseja recalcular sua cotação?", NoCartao("Rui Recalcula", "RECALCULAR"));
+            Assert.Contains("item: Expirado | Segurado: Rui Recalcula", app.MinhasCotacoes());
+            Assert.Contains("Deseja recalcular sua cotação?", app.NoCartao("Rui Recalcula", "RECALCULAR"));
             app.Phone.Do("answer SIM");
             Assert.Contains("Sua cotação está pronta!", EsperarPor("VER RESULTADOS"));
             var tela = app.Phone.Do("tap VER RESULTADOS");
@@ -225,7 +212,7 @@ namespace SeguroApp.Tests.Jobs
         public void B2_ResultadoPendente_AbreQuandoAHomeAparece()
         {
             var p = app.Semear("Olga Pendente");
-            MinhasCotacoes();
+            app.MinhasCotacoes();
             app.Phone.Run(() => DependencyService.Get<IChaveValorDB>().AddItem(new ChaveValor { Key = "ChaveResultadoPronto", KeyId = "ChaveResultadoPronto", Value = p.Chave.ToString() }));
 
             var tela = app.Phone.Do("back");

@@ -103,8 +103,7 @@ namespace SeguroApp.Tests.Jobs
             app.VoltarParaHome();
             app.Phone.Do("tap image menu");
             app.Phone.Do("tap item: Cotações");
-            var cartao = app.Phone.Find("Segurado: Rita Menu");
-            app.Phone.Do("tap " + app.Phone.Lines.Skip(cartao).First(l => l.Text.Contains("RECALCULAR")).Number);
+            app.NoCartao("Rita Menu", "RECALCULAR");
             var tela = app.Phone.Do("answer SIM");
             for (var i = 0; i < 20 && !tela.Contains("VER RESULTADOS"); i++)
                 tela = app.Phone.Do("wait 1");
