@@ -19,9 +19,11 @@ namespace PerfilApi
     {
         /// <summary>
         /// One quote per insurer and cover: the default cover and the reduced-franchise default, or
-        /// the profile's custom cover. Throws when the vehicle has no FIPE value or no driver is known.
+        /// the profile's custom cover. A flash offer is that insurer's default cover at the flash
+        /// commission, valid until the offer's deadline. Throws when the vehicle has no FIPE value or
+        /// no driver is known.
         /// </summary>
-        public static List<Cotacao> Calcular(Perfil perfil, Dados dados, TipoCotacao tipo)
+        public static List<Cotacao> Calcular(Perfil perfil, Dados dados, TipoCotacao tipo, OfertaRelampago oferta = null)
         {
             var veiculo = PerfilCotacaoTranslate.ToVeiculo(perfil, perfil.VeiculoSegurado?.Veiculo);
             var codigoFipe = veiculo.CodigoFipe ?? perfil.VeiculoSegurado?.CodigoFipe;
@@ -46,12 +48,14 @@ namespace PerfilApi
                 nascimento = segurado.DataNascimento;
                 dataHabilitacao = segurado.DataHabilitacao;
             }
-            var seguro = PerfilCotacaoTranslate.ToSeguro(perfil, perfil.CoberturaCustomizada);
+            var seguro = PerfilCotacaoTranslate.ToSeguro(perfil, perfil.CoberturaCustomizada, oferta != null);
             var questionario = PerfilCotacaoTranslate.ToQuestionario(perfil);
 
             var coberturas = new List<(CoberturaCotador Cobertura, TipoCotacao Tipo)>();
             if (tipo == TipoCotacao.CotacaoCustomizada && perfil.CoberturaCustomizada != null)
                 coberturas.Add((PerfilCotacaoTranslate.ToCoberturaCustom(perfil.CoberturaCustomizada), TipoCotacao.CotacaoCustomizada));
+            else if (oferta != null)
+                coberturas.Add((new CoberturaCotador().GetCoberturaDefault(), TipoCotacao.OfertaRelampago));
             else
             {
                 coberturas.Add((new CoberturaCotador().GetCoberturaDefault(), tipo));
@@ -79,9 +83,9 @@ namespace PerfilApi
             fatorRisco *= veiculo.Antifurto == "1" ? 0.96m : 1m;
             fatorRisco *= veiculo.KitGas == "1" ? 1.05m : 1m;
 
-            var dataExpiracao = DateTime.UtcNow.AddDays(dados.ValidadeCotacaoDias);
+            var dataExpiracao = oferta?.DataExpiracaoOferta ?? DateTime.UtcNow.AddDays(dados.ValidadeCotacaoDias);
             var cotacoes = new List<Cotacao>();
-            foreach (var seguradora in dados.Seguradoras)
+            foreach (var seguradora in dados.Seguradoras.Where(s => oferta == null || s.Id == ((int)oferta.SeguradoraEnum).ToString()))
             {
                 foreach (var (cobertura, tipoCotacao) in coberturas)
                 {

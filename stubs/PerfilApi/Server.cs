@@ -174,9 +174,27 @@ namespace PerfilApi
             {
                 lock (m)
                 {
-                    if (!m.Cotacoes.TryGetValue(GuidDe(r, "chave"), out var cotacoes)) return Results.NotFound();
-                    foreach (var c in cotacoes) c.CotacaoExpirada = c.DataExpiracao < DateTime.UtcNow;
+                    var chave = GuidDe(r, "chave");
+                    if (!m.Cotacoes.TryGetValue(chave, out var cotacoes)) return Results.NotFound();
+                    // A flash offer's DataExpiracao is its deadline; it expires with the key's quotes.
+                    var validade = m.Perfis.Values.FirstOrDefault(p => p.Chave == chave)?.DataValidadeCalculo;
+                    foreach (var c in cotacoes) c.CotacaoExpirada = (c.TipoCotacao == TipoCotacao.OfertaRelampago ? validade ?? c.DataExpiracao : c.DataExpiracao) < DateTime.UtcNow;
                     return Resposta(cotacoes);
+                }
+            });
+            // The broker's side (the app never calls it): a flash offer from one insurer for a key
+            // with quotes is priced and added to its results, in place of that insurer's last offer.
+            app.MapPost("/api/OfertaRelampago", async (HttpRequest r) =>
+            {
+                var oferta = await Ler<OfertaRelampago>(r);
+                lock (m)
+                {
+                    var p = m.Perfis.Values.FirstOrDefault(x => x.Chave == oferta.Chave);
+                    if (p == null || !m.Cotacoes.TryGetValue(oferta.Chave, out var cotacoes)) return Results.NotFound();
+                    var novas = Cotador.Calcular(p, m.Dados, TipoCotacao.OfertaRelampago, oferta);
+                    cotacoes.RemoveAll(c => novas.Any(n => n.Id == c.Id));
+                    cotacoes.AddRange(novas);
+                    return Resposta(novas);
                 }
             });
 

@@ -34,8 +34,9 @@ namespace SeguroApp.ViewModels
 
         private async System.Threading.Tasks.Task Voltar()
         {
-            // The page is opened modally (flash offer) or pushed on the stack (standard card).
-            if (Navigation.ModalStack.LastOrDefault()?.BindingContext == this)
+            // The page is opened modally as the root of its NavigationPage (flash offer) or pushed
+            // on the stack (standard card).
+            if (Navigation.NavigationStack.FirstOrDefault()?.BindingContext == this)
                 await Navigation.PopModalAsync(true);
             else
                 await Navigation.PopAsync(true);

@@ -194,6 +194,28 @@ namespace SeguroApp.Tests.Jobs
             lock (Memoria) Assert.Equal(100000, Memoria.Perfis.Values.Single(x => x.Segurado?.Nome == "Caio Customiza").CoberturaCustomizada.DanosMateriais);
         }
 
+        [Fact]
+        public void OfertaRelampago_CompraPeloDetalhe_EExpiradaLevaAoConsultor()
+        {
+            var p = app.Semear("Flora Flash");
+            app.Post<object>("OfertaRelampago", new OfertaRelampago { Chave = p.Chave, SeguradoraEnum = SeguradoraEnum.Azul, DataExpiracaoOferta = DateTime.UtcNow.AddMinutes(5) });
+            app.Post<object>("OfertaRelampago", new OfertaRelampago { Chave = p.Chave, SeguradoraEnum = SeguradoraEnum.Porto, DataExpiracaoOferta = DateTime.UtcNow.AddMinutes(-1) });
+            Link(p);
+            app.MinhasCotacoes();
+
+            var tela = app.NoCartao("Flora Flash", "VISUALIZAR RESULTADO");
+            Assert.Contains("Encontramos as 12 cotações para seu perfil.", tela);
+            Assert.Contains("item: Oferta relâmpago! Expira em", tela);
+            Assert.Contains("item: Oferta relâmpago expirada", tela);
+
+            Assert.Contains("opened outside the app: https://functions.example/api/GetWhatsApp?code=YOUR_FUNCTION_KEY&texto=Ol%C3%A1,%20%0AMinha%20oferta%20Buscador%20expirou",
+                app.Phone.Do("tap " + app.Phone.Find("FALAR COM CONSULTOR")));
+            Assert.StartsWith("=== ResultadoCotacaoDetailPage (modal)", app.Phone.Do("tap image ic_arrow_right (tap)"));
+            Assert.StartsWith("=== SeguroACaminhoPage", app.Phone.Do("tap COMPRAR"));
+            Assert.StartsWith("=== ResultadoCotacaoDetailPage (modal)", app.Phone.Do("back"));
+            Assert.StartsWith("=== ResultadoCotacao \"Resultados\"", app.Phone.Do("tap image button close"));
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("opened")]

@@ -102,7 +102,8 @@ namespace SeguroApp.Infrastructure.ViewCells
         }
 
         /// <summary>
-        /// Same logging as the standard card, but details open modally.
+        /// Same logging as the standard card, but details open modally, in their own NavigationPage
+        /// so that checkout and custom results can push from them.
         /// </summary>
         private async Task OpenDetalhes(Cotacao cotacao)
         {
@@ -145,7 +146,7 @@ namespace SeguroApp.Infrastructure.ViewCells
             {
                 // In finally, so the details page opens even when building the analytics calls
                 // throws.
-                await Navigation.PushModalAsync(new ResultadoCotacaoDetailPage(cotacao));
+                await Navigation.PushModalAsync(new NavigationPage(new ResultadoCotacaoDetailPage(cotacao)));
             }
             
         }
