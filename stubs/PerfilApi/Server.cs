@@ -177,7 +177,7 @@ namespace PerfilApi
                     var chave = GuidDe(r, "chave");
                     if (!m.Cotacoes.TryGetValue(chave, out var cotacoes)) return Results.NotFound();
                     // A flash offer's DataExpiracao is its deadline; it expires with the key's quotes.
-                    var validade = m.Perfis.Values.FirstOrDefault(p => p.Chave == chave)?.DataValidadeCalculo;
+                    var validade = m.Perfil(chave)?.DataValidadeCalculo;
                     foreach (var c in cotacoes) c.CotacaoExpirada = (c.TipoCotacao == TipoCotacao.OfertaRelampago ? validade ?? c.DataExpiracao : c.DataExpiracao) < DateTime.UtcNow;
                     return Resposta(cotacoes);
                 }
@@ -189,7 +189,7 @@ namespace PerfilApi
                 var oferta = await Ler<OfertaRelampago>(r);
                 lock (m)
                 {
-                    var p = m.Perfis.Values.FirstOrDefault(x => x.Chave == oferta.Chave);
+                    var p = m.Perfil(oferta.Chave);
                     if (p == null || !m.Cotacoes.TryGetValue(oferta.Chave, out var cotacoes)) return Results.NotFound();
                     var novas = Cotador.Calcular(p, m.Dados, TipoCotacao.OfertaRelampago, oferta);
                     cotacoes.RemoveAll(c => novas.Any(n => n.Id == c.Id));
@@ -266,7 +266,7 @@ namespace PerfilApi
                 var assinatura = await Ler<AssinaturaProposta>(r);
                 lock (m)
                 {
-                    var p = m.Perfis.Values.FirstOrDefault(x => x.Chave == assinatura.Chave);
+                    var p = m.Perfil(assinatura.Chave);
                     if (p == null || !m.Compras.TryGetValue(p.Id, out var compra)) return Results.NotFound();
                     assinatura.Sequencia = m.Assinaturas.Count(a => a.Chave == p.Chave) + 1;
                     m.Assinaturas.Add(assinatura);
@@ -297,7 +297,7 @@ namespace PerfilApi
                 var recusa = await Ler<AssinaturaProposta>(r);
                 lock (m)
                 {
-                    var p = m.Perfis.Values.FirstOrDefault(x => x.Chave == recusa.Chave);
+                    var p = m.Perfil(recusa.Chave);
                     if (p == null || !m.Compras.ContainsKey(p.Id)) return Results.NotFound();
                     recusa.Sequencia = m.Assinaturas.Count(a => a.Chave == p.Chave) + 1;
                     m.Assinaturas.Add(recusa);
@@ -635,6 +635,8 @@ namespace PerfilApi
         public int Conectados;
 
         public Perfil Perfil(long id, Guid chave) => Perfis.TryGetValue(id, out var p) && p.Chave == chave ? p : null;
+
+        public Perfil Perfil(Guid chave) => Perfis.Values.FirstOrDefault(p => p.Chave == chave);
 
         /// <summary>
         /// The stored user with the sent Id, e-mail or phone, updated with what was sent; a new one otherwise.
