@@ -105,7 +105,7 @@ namespace PerfilApi.Domain.Entities
                 return "Sem Assistência";
             }
 
-            if(Assistencia.ToLower().Contains("assistent") && Assistencia.ToLower().Contains("km"))
+            if(Assistencia.RemoveDiacritics().ToLower().Contains("assisten") && Assistencia.ToLower().Contains("km"))
             {
                 return "Assistência Básica";
             }
@@ -352,7 +352,7 @@ namespace PerfilApi.Domain.Entities
 
             // The mis-encoded form of "não" is matched too, so such text still reads as "Não". Any
             // other non-empty text means glass is covered.
-            if(vidroTemp.Contains("não") || vidroTemp.Contains("nÃ£o"))
+            if(vidroTemp.Contains("não") || vidroTemp.Contains("nÃ£o".ToLower()))
             {
                 return "Não";
             }
