@@ -69,7 +69,7 @@ namespace PerfilApi.Domain.Entities
             {
                 return this.SeguroRenovacao != null && 
                     this.SeguroRenovacao.VigenciaFinalAnterior != DateTime.MinValue && this.SeguroRenovacao.SeguradoraId != null
-                    && this.Seguro.TipoSeguro?.Key == "1";
+                    && this.Seguro?.TipoSeguro?.Key == "1";
             }
         }
 
