@@ -26,8 +26,9 @@ namespace PerfilApi.Domain.HttpRequests.Commands
             using (var client = new HttpClient())
             {
                 var content = new StringContent(serializedPerfil, Encoding.UTF8, "application/json");
-                // The response is not checked, so error statuses pass silently.
-                await client.PutAsync($"{perfilUrl}perfis/enviar", content);
+                // The response is checked, so error statuses raise an exception.
+                var response = await client.PutAsync($"{perfilUrl}perfis/enviar", content);
+                response.EnsureSuccessStatusCode();
             }
         }
     }
