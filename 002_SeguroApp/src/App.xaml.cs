@@ -246,9 +246,8 @@ namespace SeguroApp
             if (uri != null)
             {
                 StartupParameter.UrlParameterFromWebCalling = uri.ToString();
-                // The quotes page is wrapped in its own NavigationPage before being pushed.
-                NavigationPage newnavigation = new NavigationPage(new Cotacoes(false));
-                await Home.Navigation.PushAsync(newnavigation);
+                // The quotes page is pushed directly, without a NavigationPage of its own.
+                await Home.Navigation.PushAsync(new Cotacoes(false));
             }
 
             base.OnAppLinkRequestReceived(uri);
