@@ -5,6 +5,12 @@ namespace SeguroApp.Infrastructure.Behaviors
 {
     public class NumericBehavior : Behavior<Entry>
     {
+        protected override void OnAttachedTo(Entry entry)
+        {
+            entry.TextChanged += OnEntryTextChanged;
+            base.OnAttachedTo(entry);
+        }
+
         protected override void OnDetachingFrom(Entry entry)
         {
             entry.TextChanged -= OnEntryTextChanged;
