@@ -13,8 +13,8 @@ namespace SeguroApp.Infrastructure.Templates
     public partial class OfertaRelampagoDataTemplate : ContentView
     {
         /// <summary>
-        /// Counted down one second per tick and compared against Clock.UtcNow(), so the shown
-        /// remaining time tracks both the decrement and the real clock.
+        /// Expiry of the bound offer, compared against Clock.UtcNow() on each tick, so the shown
+        /// remaining time tracks the real clock.
         /// </summary>
         private DateTime dataExpiracao;
         /// <summary>
@@ -22,6 +22,10 @@ namespace SeguroApp.Infrastructure.Templates
         /// CheckClock every second.
         /// </summary>
         private bool contador;
+        /// <summary>
+        /// Bumped on every binding change; a timer started under an older value stops on its next tick.
+        /// </summary>
+        private int geracao;
         public OfertaRelampagoDataTemplate()
         {
             InitializeComponent();
@@ -34,6 +38,7 @@ namespace SeguroApp.Infrastructure.Templates
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
+            geracao++;
 
             Cotacao c = BindingContext as Cotacao;
 
@@ -41,8 +46,7 @@ namespace SeguroApp.Infrastructure.Templates
             {
                 contador = true;
                 dataExpiracao = c.DataExpiracao;
-                // Each binding change with a future expiry starts another timer; earlier timers
-                // are not stopped here.
+                // Each binding change stops earlier timers; a future expiry starts a new one.
                 StartClock(c);
             }
         }
@@ -50,14 +54,13 @@ namespace SeguroApp.Infrastructure.Templates
         private void StartClock(Cotacao cotacao)
         {
              // The timer repeats for as long as CheckClock returns true.
-             Device.StartTimer(TimeSpan.FromSeconds(1), CheckClock);
+             int atual = geracao;
+             Device.StartTimer(TimeSpan.FromSeconds(1), () => atual == geracao && CheckClock());
         }
         
         private bool CheckClock()
         {
-            // The stored expiry moves back one second per tick on top of the real clock advancing,
-            // so the remaining time shown drops by about two seconds per tick.
-            dataExpiracao = dataExpiracao.AddSeconds(-1);
+            // The real clock advancing makes the remaining time shown drop by about one second per tick.
             Device.BeginInvokeOnMainThread(() =>
             {
                 // Example: 1 day 2 h 3 min 4 s left gives labels " 1 ", " 2 ", " 3 ", " 4 ".
