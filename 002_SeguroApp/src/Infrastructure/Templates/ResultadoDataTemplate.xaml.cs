@@ -43,8 +43,8 @@ namespace SeguroApp.Infrastructure.Templates
         }
 
         /// <summary>
-        /// Same flow as the flash-offer template, except that here the detail page is wrapped in
-        /// its own NavigationPage.
+        /// Same flow as the flash-offer template; the detail page is pushed onto the current
+        /// navigation stack.
         /// </summary>
         private async Task OpenDetalhes(Cotacao cotacao)
         {
@@ -96,7 +96,7 @@ namespace SeguroApp.Infrastructure.Templates
             finally
             {
                 // Runs even when analytics setup fails, so a tap always navigates.
-                await Navigation.PushAsync(new NavigationPage(new SeguroApp.Views.ResultadoCotacaoDetailPage(cotacao)));
+                await Navigation.PushAsync(new SeguroApp.Views.ResultadoCotacaoDetailPage(cotacao));
             }
         }
     }
