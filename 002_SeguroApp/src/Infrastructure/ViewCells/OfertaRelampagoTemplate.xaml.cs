@@ -18,9 +18,13 @@ namespace SeguroApp.Infrastructure.ViewCells
     public partial class OfertaRelampagoTemplate : ContentView
     {
         /// <summary>
-        /// Working copy of the deadline, moved back one second on each tick.
+        /// Working copy of the deadline.
         /// </summary>
         private DateTime dataExpiracao;
+        /// <summary>
+        /// Incremented on each binding change; timers from earlier bindings stop when it no longer matches.
+        /// </summary>
+        private int geracaoTimer;
         /// <summary>
         /// Value returned to Device.StartTimer; false ends the repeating timer.
         /// </summary>
@@ -34,10 +38,11 @@ namespace SeguroApp.Infrastructure.ViewCells
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
+            geracaoTimer++;
             Cotacao cotacao = BindingContext as Cotacao;
             
             // The countdown starts only for a quote still unexpired in UTC. Every rebinding that
-            // passes this test starts another one-second timer over the same fields.
+            // passes this test starts a new one-second timer; any rebinding retires the previous one.
             if (cotacao != null && cotacao.DataExpiracao > Clock.UtcNow())
             {
                 contador = true;
@@ -48,13 +53,12 @@ namespace SeguroApp.Infrastructure.ViewCells
 
         private void StartClock(Cotacao cotacao)
         {
-            Device.StartTimer(TimeSpan.FromSeconds(1), CheckClock);
+            int geracao = geracaoTimer;
+            Device.StartTimer(TimeSpan.FromSeconds(1), () => geracao == geracaoTimer && CheckClock());
         }
 
         private bool CheckClock()
         {
-            dataExpiracao = dataExpiracao.AddSeconds(-1);
-
             Device.BeginInvokeOnMainThread(() =>
             {
                 // Days are truncated to whole days and the other parts are components, e.g. 1 day
