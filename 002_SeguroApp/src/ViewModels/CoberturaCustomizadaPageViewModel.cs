@@ -344,17 +344,21 @@ namespace SeguroApp.ViewModels
         }
 
         /// <summary>
-        /// PreviousStep and NextStep complete at once when no handler is attached. The await on a
-        /// null-conditional result would throw, though, because awaiting a null Task fails.
+        /// PreviousStep and NextStep complete at once when no handler is attached. A null result is
+        /// not awaited, because awaiting a null Task fails.
         /// </summary>
         internal async Task PreviousStep()
         {
-            await OnPreviousStep?.Invoke();
+            var task = OnPreviousStep?.Invoke();
+            if (task != null)
+                await task;
         }
 
         internal async Task NextStep()
         {
-            await OnNextStep?.Invoke();
+            var task = OnNextStep?.Invoke();
+            if (task != null)
+                await task;
         }
 
         internal async Task GetOpcoesFranquiaReduzida()
