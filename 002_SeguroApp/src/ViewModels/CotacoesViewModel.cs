@@ -141,12 +141,8 @@ namespace SeguroApp.ViewModels
 
                 var perfis = from s in PerfilAutomovelDB.GetItems() orderby s.Id descending select s;
 
-                // IsCotacoesEmpty is only ever set to true here; it is never reset when profiles
-                // exist.
-                if (perfis.Count() == 0)
-                {
-                    IsCotacoesEmpty = true;
-                }
+                // IsCotacoesEmpty reflects whether this load found any profiles.
+                IsCotacoesEmpty = perfis.Count() == 0;
 
                 foreach (var perfil in perfis)
                 {
@@ -167,9 +163,9 @@ namespace SeguroApp.ViewModels
                 }                           
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                
+                DependencyService.Get<IErrorService>().TrackError(e, "Cotações não carregadas");
             }
             finally
             {
