@@ -226,6 +226,7 @@ namespace SeguroApp.ViewModels.Formularios
             {
                 DependencyService.Get<IErrorService>().TrackError(ex, "Erro enviando assinatura Proposta ");
                 DependencyService.Get<IErrorService>().TrackError(JsonConvert.SerializeObject(dadosCompralog));
+                throw;
             }
             finally
             {
@@ -258,6 +259,7 @@ namespace SeguroApp.ViewModels.Formularios
             {
                 DependencyService.Get<IErrorService>().TrackError(ex, "Erro enviando a recuda da  Proposta ");
                 DependencyService.Get<IErrorService>().TrackError(JsonConvert.SerializeObject(dadosCompralog));
+                throw;
             }
             finally
             {
