@@ -394,7 +394,7 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                 IsBusy = true;
                 OpcoesProprioEstado.Clear();
 
-                var opcoes = await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("Garagem", false);
+                var opcoes = await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("ProprioEstado", false);
 
                 foreach (var opcao in opcoes.OrderByDescending(x => x.Key == ProprioEstado?.Key))
                 {
