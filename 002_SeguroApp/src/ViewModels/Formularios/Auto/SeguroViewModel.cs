@@ -1030,6 +1030,7 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                                        GaragemTrabalho = GaragemTrabalho?.GetChaveValor(),
                                        KmMensal = KmMensal?.GetChaveValor(),
                                        PCD = Pcd?.GetChaveValor(),
+                                       IsencaoFiscal = IsencaoFiscal?.GetChaveValor(),
                                        Profissao = Profissao?.GetChaveValor(),
                                        QuantidadeVeiculosResidencia = QuantidadeVeiculosResidencia?.GetChaveValor(),
                                        TipoSeguro = TipoSeguro?.GetChaveValor(),
