@@ -312,7 +312,7 @@ namespace SeguroApp.ViewModels.Formularios.Cards
                 && Perfil.Status != Status.Cancelado
                 && Perfil.Status != Status.EmAnaliseProposta
                 && Perfil.Status != Status.PropostaAssinada
-                && Perfil.Status != Status.PagamentoAprovado)
+                && Perfil.Status != Status.AguardandoConfirmacao)
             {
                 await Recalcular();
                 return;
@@ -726,7 +726,7 @@ namespace SeguroApp.ViewModels.Formularios.Cards
                 && Perfil.Status != Status.Cancelado
                 && Perfil.Status != Status.EmAnaliseProposta
                 && Perfil.Status != Status.PropostaAssinada
-                && Perfil.Status != Status.PagamentoAprovado)
+                && Perfil.Status != Status.AguardandoConfirmacao)
             {
                 StatusColor = AppSettings.ErrorColor;
                 StatusText = "   Expirado   ";
