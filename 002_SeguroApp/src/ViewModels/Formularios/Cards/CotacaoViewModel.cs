@@ -43,7 +43,7 @@ namespace SeguroApp.ViewModels.Formularios.Cards
             $" *Franquia:* {this.cotacao.Franquia}," + Environment.NewLine +
             $" *Valor:* {this.cotacao.Preco}," + Environment.NewLine;
 
-            await Launcher.OpenAsync(new Uri($"https://corretora-api.example/api/GetWhatsApp?code=YOUR_FUNCTION_KEY&texto={texto}"));
+            await Launcher.OpenAsync(new Uri($"https://corretora-api.example/api/GetWhatsApp?code=YOUR_FUNCTION_KEY&texto={Uri.EscapeDataString(texto)}"));
         }
 
         public ICommand ComprarCommand { get; set; }
