@@ -105,7 +105,6 @@ namespace SeguroApp.ViewModels.Formularios
             get => apolice;
             set
             {
-                apolice = value;
                 SetProperty(ref apolice, value);
             }
         }
