@@ -15,8 +15,7 @@ namespace SeguroApp.Views
         }
 
         /// <summary>
-        /// Labels are appended on every appearance without clearing stackErros, so returning to the
-        /// page lists each log again.
+        /// stackErros is cleared on every appearance before the stored logs are listed again.
         /// </summary>
         protected override void OnAppearing()
         {
@@ -24,6 +23,8 @@ namespace SeguroApp.Views
 
             var logRepository = DependencyService.Get<IDataStore<LogErro>>();
             var erros = logRepository.GetItems();
+
+            stackErros.Children.Clear();
 
             foreach (var erro in erros)
             {
