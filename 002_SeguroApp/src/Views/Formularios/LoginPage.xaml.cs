@@ -45,7 +45,11 @@ namespace SeguroApp.Views.Formularios
 
         private async Task _viewModel_OnRefreshTapped()
         {
-            await OnRefreshTapped?.Invoke();
+            var handler = OnRefreshTapped;
+            if (handler != null)
+            {
+                await handler();
+            }
         }
 
         private void GenerateSteps()
@@ -160,10 +164,11 @@ namespace SeguroApp.Views.Formularios
 
         private bool StepFinal()
         {
-            // maxStepFromGroup is the highest IndiceView in the group, so with hidden trailing
-            // pages the last visible step is not treated as final.
-            return (_viewModel.ActualStep == maxStepFromGroup)
-                && (currentGroup == maxGroup);
+            // The step is final when no visible page follows it in the current page list, so
+            // hidden trailing pages and a replaced page list are taken into account.
+            return !paginas.Any(x => x.IsVisible
+                && (x.IndiceGrupo > currentGroup
+                    || (x.IndiceGrupo == currentGroup && x.IndiceView > _viewModel.ActualStep)));
         }
 
         private void GetNext()
