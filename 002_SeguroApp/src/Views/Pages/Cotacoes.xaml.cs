@@ -41,14 +41,16 @@ namespace SeguroApp.Views.Pages
                 loading.IsVisible = true;
 
                 await viewModel.GetPerfis();
-
-                // If GetPerfis throws, this line is skipped and the indicator stays visible; the
-                // exception is only tracked, not rethrown.
-                loading.IsVisible = false;
             }
             catch (Exception ex)
             { 
                 DependencyService.Get<IErrorService>().TrackError(ex);
+            }
+            finally
+            {
+                // The indicator is hidden even if GetPerfis throws; the exception is only
+                // tracked, not rethrown.
+                loading.IsVisible = false;
             }
         }
 
