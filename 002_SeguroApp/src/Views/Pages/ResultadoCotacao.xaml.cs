@@ -100,12 +100,14 @@ namespace SeguroApp.Views.Pages
         {
             loading.IsVisible = true;
             base.OnAppearing();
-            await resultadoVieModel.GetCotacoes();
+            if (resultadoVieModel != null)
+                await resultadoVieModel.GetCotacoes();
             loading.IsVisible = false;
         }
 
         private void SearchResultados_TextChanged(object sender, TextChangedEventArgs e)
         {
+            if (resultadoVieModel == null) return;
             // Matching ignores case and accents on both sides, so a search for "porto" matches an
             // insurer written with capitals or accents. It filters the full list, so an active
             // payment filter is replaced rather than narrowed.
@@ -113,6 +115,7 @@ namespace SeguroApp.Views.Pages
         }
         private async void Button_Comparar_Clicked(object sender, EventArgs e)
         {
+            if (resultadoVieModel == null) return;
             // Analytics calls run on the thread pool without being awaited, so the tap handler
             // never waits on them. Chave must parse as a Guid.
             _ = Task.Run(() => DependencyService.Get<IAnalyticsService>().SendTag("Clicou em Comparar", resultadoVieModel.PerfilId, Guid.Parse(resultadoVieModel.Chave)));
@@ -123,6 +126,7 @@ namespace SeguroApp.Views.Pages
 
         private async void Button_Filtrar_Clicked(object sender, EventArgs e)
         {
+            if (resultadoVieModel == null) return;
             _ = Task.Run(() => DependencyService.Get<IAnalyticsService>().SendTag("Clicou em Filtrar", resultadoVieModel.PerfilId, Guid.Parse(resultadoVieModel.Chave)));
             _ = Task.Run(() => DependencyService.Get<IAnalyticsService>().TrackMetricaConversao(
                 new MetricaConversao("Clicou em Filtrar", Guid.Parse(resultadoVieModel.Chave), DateTime.Now)));
@@ -132,6 +136,7 @@ namespace SeguroApp.Views.Pages
 
         private async void Button_Custommizar_Clicked(object sender, EventArgs e)
         {
+            if (resultadoVieModel == null) return;
             _ = Task.Run(() => DependencyService.Get<IAnalyticsService>().SendTag("Clicou em Customizar", resultadoVieModel.PerfilId, Guid.Parse(resultadoVieModel.Chave)));
             // This event is sent on the calling thread, before navigation.
             DependencyService.Get<IEventTracker>().SendEvent("clicou_customizar");
