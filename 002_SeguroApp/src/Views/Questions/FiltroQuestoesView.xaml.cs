@@ -158,8 +158,8 @@ namespace SeguroApp.Views.Questions
                         view.Add(typeof(TempoHabilitacaoCondutorView), false);
                         view.Add(typeof(UsadoResidentesView), false);
                         view.Add(typeof(FaixaEtariaDepententesView), false);
-                        // These defaults are written only on the skip path. Unselecting the option
-                        // later shows the steps again but does not undo these values.
+                        // These defaults are written on the skip path. Unselecting the option later
+                        // shows the steps again and clears the flag, but keeps the dependents value.
                         this._viewModel.SeguroViewModel.MarcarSemDependentes();
                         this._viewModel.SomenteSeguradoUsaVeiculo = true;
                     }
@@ -175,6 +175,7 @@ namespace SeguroApp.Views.Questions
                         view.Add(typeof(TempoHabilitacaoCondutorView), true);
                         view.Add(typeof(UsadoResidentesView), true);
                         view.Add(typeof(FaixaEtariaDepententesView), true);
+                        this._viewModel.SomenteSeguradoUsaVeiculo = false;
                     }
                 }
                 else if (i.Key == "antifurto")
