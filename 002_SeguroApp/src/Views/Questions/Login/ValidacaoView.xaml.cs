@@ -19,6 +19,7 @@ namespace SeguroApp.Views.Questions.Login
         private readonly LoginViewModel _viewModel;
         private DateTime endTime;
         private int totalSeconds;
+        private bool timerAtivo;
 
         public ValidacaoView(LoginViewModel viewModel)
         {
@@ -57,6 +58,7 @@ namespace SeguroApp.Views.Questions.Login
             totalSeconds--;
             if (totalSeconds == 0)
             {
+                timerAtivo = false;
                 return false;
             }
             return true;
@@ -102,9 +104,13 @@ namespace SeguroApp.Views.Questions.Login
 
             txtDigito1.Focus();
 
-            // A timer is started on every call, alongside any already running. ZerarTimer resets
+            // A timer is started only when none is already running. ZerarTimer resets
             // endTime and totalSeconds but starts no new timer.
-            Device.StartTimer(TimeSpan.FromSeconds(1), CheckClock);
+            if (!timerAtivo)
+            {
+                timerAtivo = true;
+                Device.StartTimer(TimeSpan.FromSeconds(1), CheckClock);
+            }
 
             LimparCamposDigitaveis();
 
