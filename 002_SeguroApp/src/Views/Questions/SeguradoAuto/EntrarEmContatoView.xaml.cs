@@ -45,9 +45,9 @@ namespace SeguroApp.Views.Questions.SeguradoAuto
 
         public async Task Initialize()
         {
-            // Only the selection is checked here, not the terms checkbox, so a step revisited with
-            // an option already picked starts enabled.
-            _viewModel.SeguradoViewModel.IsEnabled = _viewModel.SeguradoViewModel.OpcoesEntrarEmContato.Where(x => x.IsSelected).Any();
+            // Both the selection and the terms checkbox are checked here, so a revisited step starts
+            // enabled only with an option picked and the terms accepted.
+            _viewModel.SeguradoViewModel.IsEnabled = _viewModel.SeguradoViewModel.OpcoesEntrarEmContato.Where(x => x.IsSelected).Any() && cbx_termos.IsChecked;
 
 
             await Task.CompletedTask;
