@@ -15,6 +15,14 @@ namespace SeguroApp.Droid.Renderers
 
         public TransitionNavigationPageRenderer(Context context) : base(context) { }
 
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<NavigationPage> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.NewElement != null)
+                UpdateTransitionType();
+        }
+
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
