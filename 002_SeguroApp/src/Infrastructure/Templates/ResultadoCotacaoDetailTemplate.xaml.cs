@@ -63,7 +63,7 @@ namespace SeguroApp.Infrastructure.Templates
 
             // The purchase tag is sent only after Launcher.OpenAsync finishes; if that call
             // throws, the tag is never sent.
-            await Launcher.OpenAsync(new Uri($"https://app-backend.example/api/GetWhatsApp?code=FUNCTION_KEY_PLACEHOLDER&texto={detalhes}"));
+            await Launcher.OpenAsync(new Uri($"https://app-backend.example/api/GetWhatsApp?code=FUNCTION_KEY_PLACEHOLDER&texto={Uri.EscapeDataString(detalhes)}"));
             _ = Task.Run(() => DependencyService.Get<IAnalyticsService>().SendTag("Clicou em Comprar", cotacao.PerfilId, Guid.Parse(cotacao.Chave)));
         }
 
