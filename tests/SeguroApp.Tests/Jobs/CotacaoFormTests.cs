@@ -60,6 +60,7 @@ namespace SeguroApp.Tests.Jobs
                 Assert.Equal(Status.CotacaoPronta, perfil.Status);
                 Assert.Equal("ARGO", perfil.VeiculoSegurado.Veiculo.Modelo);
                 Assert.Equal("Apartamento", perfil.Seguro.TipoResidencia.Value);
+                Assert.Equal("0", perfil.Seguro.IsencaoFiscal?.Key);
                 Assert.NotEmpty(Memoria.Cotacoes[perfil.Chave]);
             }
 

@@ -127,6 +127,11 @@ namespace SeguroApp.Tests.Jobs
             lock (Memoria) Assert.All(Memoria.Cotacoes[p.Chave], c => Assert.Equal(TipoCotacao.CotacaoPadraoRecalculo, c.TipoCotacao));
             Assert.Contains("Encontramos as 10 cotações para seu perfil.", tela);
             Assert.DoesNotContain("Franquia reduzida", tela);
+
+            // A request awaiting confirmation is followed, not recalculated, once its quote has expired.
+            lock (Memoria) { Memoria.Perfis[p.Id].Status = Status.AguardandoConfirmacao; Memoria.Perfis[p.Id].DataValidadeCalculo = DateTime.UtcNow.AddDays(-1); }
+            app.MinhasCotacoes();
+            Assert.StartsWith("=== AcompanhamentoSeguroPage", app.NoCartao("Rui Recalcula", "ACOMPANHAR SOLICITAÇÃO"));
         }
 
         [Fact]
@@ -207,6 +212,10 @@ namespace SeguroApp.Tests.Jobs
             Assert.Contains("Encontramos as 12 cotações para seu perfil.", tela);
             Assert.Contains("item: Oferta relâmpago! Expira em", tela);
             Assert.Contains("item: Oferta relâmpago expirada", tela);
+            // The countdown follows the clock: five seconds later it shows five seconds less.
+            int Restam(string t) { var m = Regex.Match(t, @"Expira em \| 0 \| d \| 0 \| h \| (\d+) \| min \| (\d+) \| s"); return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value); }
+            var restavam = Restam(app.Phone.Do("wait 1"));
+            Assert.InRange(restavam - Restam(app.Phone.Do("wait 5")), 4, 6);
 
             Assert.Contains("opened outside the app: https://functions.example/api/GetWhatsApp?code=YOUR_FUNCTION_KEY&texto=Ol%C3%A1,%20%0AMinha%20oferta%20Buscador%20expirou",
                 app.Phone.Do("tap " + app.Phone.Find("FALAR COM CONSULTOR")));
