@@ -63,8 +63,6 @@ namespace PerfilApi.Domain.Entities
             if (EstadoCivil == null)
                 erros.Add("Estado civil é obrigatório.");
 
-            _ = DataNascimento;
-            _ = DataPreenchimento;
 
             // Zero counts as missing, so an entity not yet linked to a profile fails here.
             if (PerfilId == 0)

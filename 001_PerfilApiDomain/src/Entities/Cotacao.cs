@@ -124,13 +124,13 @@ namespace PerfilApi.Domain.Entities
                 // For Azul, Porto and the ITA branch, the file name has no prefix, and "_" is
                 // inserted before the last character of the stripped text. Bradesco inserts "-"
                 // instead. A stripped value of "12345" becomes "1234_5".
-                if (Seguradora.ToUpper().Contains("AZUL")) return base_path + "/" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().ToString().Length - 1, 0), "_") + ".pdf";
+                if (Seguradora.ToUpper().Contains("AZUL")) return base_path + "/" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().Length - 1, 0), "_") + ".pdf";
                 if (Seguradora.ToUpper().Contains("ALIRO")) return base_path + "/aliro_" + Seguradora.RemoveLetters() + ".pdf";
-                if (Seguradora.ToUpper().Contains("BRADESCO")) return base_path + "/BRADESCO_" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().ToString().Length - 1, 0), "-") + ".pdf";
+                if (Seguradora.ToUpper().Contains("BRADESCO")) return base_path + "/BRADESCO_" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().Length - 1, 0), "-") + ".pdf";
                 if (Seguradora.ToUpper().Contains("HDI")) return base_path + "/hdi_" + Seguradora.RemoveLetters() + ".pdf";
                 if (Seguradora.ToUpper().Contains("LIBERTY")) return base_path + "/LIBERTY_" + Seguradora.RemoveLetters() + ".pdf";
                 if (Seguradora.ToUpper().Contains("MSIG")) return base_path + "/MSIG_" + Seguradora.RemoveLetters() + ".pdf";
-                if (Seguradora.ToUpper().Contains("PORTO")) return base_path + "/" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().ToString().Length - 1, 0), "_") + ".pdf";
+                if (Seguradora.ToUpper().Contains("PORTO")) return base_path + "/" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().Length - 1, 0), "_") + ".pdf";
                 if (Seguradora.ToUpper().Contains("SOMPO")) return base_path + "/sompo_" + Seguradora.RemoveLetters() + ".pdf";
                 if (Seguradora.ToUpper().Contains("SULA")) return base_path + "/SULAMERICA_" + Seguradora.RemoveLetters() + ".pdf";
                 if (Seguradora.ToUpper().Contains("SUHAI")) return base_path + "/suhai_" + Seguradora.RemoveLetters() + ".pdf";
@@ -142,7 +142,7 @@ namespace PerfilApi.Domain.Entities
                 if (Seguradora.ToUpper().Contains("MAPFRE")) return base_path + "/MAPFRE_" + Seguradora.RemoveLetters() + ".pdf";
                 // This is the only test that runs RemoveDiacritics. It comes last, so every named
                 // insurer above takes precedence.
-                if (Seguradora.ToUpper().RemoveDiacritics().Contains("ITA")) return base_path + "/" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().ToString().Length - 1, 0), "_") + ".pdf";
+                if (Seguradora.ToUpper().RemoveDiacritics().Contains("ITA")) return base_path + "/" + Seguradora.RemoveLetters().Insert(Math.Max(Seguradora.RemoveLetters().Length - 1, 0), "_") + ".pdf";
                 return "INDEFINIDO";
             }
         }

@@ -155,7 +155,6 @@ namespace PerfilApi.Domain.Entities
             perfil.ChaveOrigem = Chave;
             perfil.DataAgendamentoRenovacao = DateTime.Now;
             perfil.Status = Status.Cotando;
-            perfil.DataAgendamentoRenovacao = DateTime.Now;
             perfil.RenovacaoBuscador = true;
 
             // The manufacturer's vehicle type is realigned with the profile only when the whole

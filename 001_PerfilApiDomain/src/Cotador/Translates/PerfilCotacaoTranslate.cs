@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using PerfilApi.Domain.Cotador.Condutor;
 using PerfilApi.Domain.Cotador.Segurado;
 using PerfilApi.Domain.Cotador.Seguro;
@@ -42,8 +41,6 @@ namespace PerfilApi.Domain.Cotador.Translates
 
 
             };
-           
-            var serialized = JsonConvert.SerializeObject(result);
 
             return result;
         }
@@ -310,11 +307,6 @@ namespace PerfilApi.Domain.Cotador.Translates
         /// </summary>
         public static SeguroCytafen ToRenovacaoBuscador(Perfil perfil, Entities.DadosCompra dadosCompra)
         {
-            // inicioVigencia is computed here but never used in the result.
-            var inicioVigencia = (perfil.DataInicioVigencia == null || perfil.DataInicioVigencia == DateTime.MinValue) ? DateTime.Now : perfil.DataInicioVigencia.Value;
-
-            
-
             int comissao = 18;
             switch (perfil.TipoVeiculo)
             {

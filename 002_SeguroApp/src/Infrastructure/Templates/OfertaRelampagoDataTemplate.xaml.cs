@@ -42,7 +42,7 @@ namespace SeguroApp.Infrastructure.Templates
 
             Cotacao c = BindingContext as Cotacao;
 
-            if (c != null && c is not null && c.DataExpiracao > Clock.UtcNow())
+            if (c != null && c.DataExpiracao > Clock.UtcNow())
             {
                 contador = true;
                 dataExpiracao = c.DataExpiracao;

@@ -51,12 +51,6 @@ namespace SeguroApp.Views.Formularios
                 _viewModel.IsBusy = true;
                 _viewModel.CotacaoEmAndamento = true;
 
-
-                var perfilEsperar = DependencyService.Get<IPerfilDB>().GetById(_viewModel.Id);
-
-
-                _viewModel.IsBusy = true;
-
                 if (networkCheck)
                 {
                     await _viewModel.ConectarHubCotacao();

@@ -19,9 +19,6 @@ namespace SeguroApp.Views.Questions.EnviarDadosRenovacao
 
         public Task Initialize()
         {
-            // The value is read but not used.
-            var meuCampo = _viewModel.Apolice;
-
             // Tracks entering and leaving the field with event names that must match the analytics
             // reports.
             DependencyService.Get<IAnalyticsService>().TrackInfo("Entrou no Campo Apólice", new Dictionary<string, string> { { "Tela", "ApoliceView" }, { "Evento", "Initialize" } });

@@ -116,7 +116,7 @@ namespace SeguroApp.Views.Questions.Login
 
             // The send runs off the UI thread. Its exceptions are handled inside Antenticar,
             // because this task is never awaited.
-            var task = Task.Run(async () =>
+            _ = Task.Run(async () =>
             {
                 await Antenticar();
             });
@@ -260,7 +260,7 @@ namespace SeguroApp.Views.Questions.Login
         /// </summary>
         private void SMS_Tapped(object sender, EventArgs e)
         {
-            var task = Task.Run(async () =>
+            _ = Task.Run(async () =>
             {
                 await _viewModel.SendSMS();
             });
@@ -273,7 +273,7 @@ namespace SeguroApp.Views.Questions.Login
         /// </summary>
         private void Email_Tapped(object sender, EventArgs e)
         {
-            var task = Task.Run(async () =>
+            _ = Task.Run(async () =>
             {
                 await _viewModel.SendEmail();
             });

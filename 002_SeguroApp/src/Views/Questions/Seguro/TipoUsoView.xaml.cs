@@ -46,7 +46,7 @@ namespace SeguroApp.Views.Questions.Seguro
 
                 // ToList forces the lazy Select to run, clearing every option's flag before the
                 // tapped one is marked. Without it, no option would be cleared.
-                var selecaoInicial = _viewModel.SeguroViewModel.OpcoesTipoUso
+                _viewModel.SeguroViewModel.OpcoesTipoUso
                     .Select(c =>
                     {
                         c.IsSelected = false;
