@@ -755,7 +755,6 @@ namespace SeguroApp.ViewModels.Formularios
             get => documentoVeiculo;
             set
             {
-                documentoVeiculo = value;
                 SetProperty(ref documentoVeiculo, value);
             }
         }
