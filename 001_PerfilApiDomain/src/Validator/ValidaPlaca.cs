@@ -8,9 +8,9 @@ namespace PerfilApi.Domain.Validator
         /// True only for a non-empty string of exactly 8 characters; the characters themselves are
         /// not checked.
         /// </summary>
-        public static bool IsValid(String cep)
+        public static bool IsValid(String placa)
         {
-            if (!String.IsNullOrEmpty(cep) && cep?.Length == 8)
+            if (!String.IsNullOrEmpty(placa) && placa?.Length == 8)
                 return true;
             else
                 return false;

@@ -121,7 +121,7 @@ namespace SeguroApp.Services
         /// <summary>
         /// Returns null when the server has no policy for the profile.
         /// </summary>
-        public async Task<AgendamentoRenovacao> GetDadosApolice(long perfilId, string v)
+        public async Task<AgendamentoRenovacao> GetDadosApolice(long perfilId, string chave)
         {
             var retryPolicy = Policy
                 .Handle<HttpRequestException>()
@@ -133,7 +133,7 @@ namespace SeguroApp.Services
             return await retryPolicy.ExecuteAsync(async () =>
             {
                 Console.WriteLine($"Obtendo apólice...");
-                var retorno = await ServiceConnection.HttpClient.GetAsync(string.Format(AppSettings.URL_GET_APOLICE, perfilId, v));
+                var retorno = await ServiceConnection.HttpClient.GetAsync(string.Format(AppSettings.URL_GET_APOLICE, perfilId, chave));
                 if (retorno.StatusCode == HttpStatusCode.NotFound) return null;
                 retorno.EnsureSuccessStatusCode();
                 return JsonConvert.DeserializeObject<AgendamentoRenovacao>(await retorno.Content.ReadAsStringAsync());

@@ -128,10 +128,10 @@ namespace SeguroApp.ViewModels
             // The earlier bound is three minutes from now and the later one is thirty. For
             // example, started at 14:00 it shows "14:03 - 14:30".
             var agora = DateTimeOffset.Now;
-            var previsaoMaxima = agora.AddMinutes(3);
-            var previsaoIni = agora.AddMinutes(30);
+            var previsaoInicio = agora.AddMinutes(3);
+            var previsaoTermino = agora.AddMinutes(30);
 
-            this.PrevisaoCotacao = $"🕒  Previsão término {previsaoMaxima:HH:mm} - {previsaoIni:HH:mm}";
+            this.PrevisaoCotacao = $"🕒  Previsão término {previsaoInicio:HH:mm} - {previsaoTermino:HH:mm}";
         }
 
         /// <summary>

@@ -52,12 +52,12 @@ namespace SeguroApp.Views
 
             // SelectedItem is always a MenuItemModel here because ItemsSource holds only
             // MenuItemModel items.
-            var id = (e.SelectedItem as MenuItemModel).Text;
+            var texto = (e.SelectedItem as MenuItemModel).Text;
 
             // Dispatch matches the Text values set in the constructor exactly, so renaming a label
             // also means changing its case here; an unmatched Text does nothing but clear the
             // selection.
-            switch (id)
+            switch (texto)
             {
                 case "Home":
 

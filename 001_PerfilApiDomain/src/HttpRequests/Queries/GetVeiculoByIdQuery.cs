@@ -8,21 +8,21 @@ namespace PerfilApi.Domain.HttpRequests.Queries
     using System.Net.Http;
 
     /// <summary>
-    /// Vehicle lookup. The constructor argument is stored as urlCotacao.
+    /// Vehicle lookup.
     /// </summary>
     public class GetVeiculoByIdQuery
     {
-        private readonly string urlCotacao;
+        private readonly string veiculoUrl;
 
-        public GetVeiculoByIdQuery(string perfilUrl)
+        public GetVeiculoByIdQuery(string veiculoUrl)
         {
-            urlCotacao = perfilUrl;
+            this.veiculoUrl = veiculoUrl;
         }
 
         public Veiculo ByFabricanteResult(string fabricante, string codigoFipe)
         {
             // Both values are escaped. A null value throws before any request is sent.
-            var uri = $"{urlCotacao}GetVeiculoById?code=YOUR_FUNCTION_KEY&fabricante-key={Uri.EscapeDataString(fabricante)}&codigo-fipe={Uri.EscapeDataString(codigoFipe)}";
+            var uri = $"{veiculoUrl}GetVeiculoById?code=YOUR_FUNCTION_KEY&fabricante-key={Uri.EscapeDataString(fabricante)}&codigo-fipe={Uri.EscapeDataString(codigoFipe)}";
             using (var httpClient = new HttpClient())
             {
                 var response = httpClient.GetStringAsync(uri).Result;
@@ -34,7 +34,7 @@ namespace PerfilApi.Domain.HttpRequests.Queries
         public Veiculo ResultByFipe( string codigoFipe)
         {
             // Looks up the vehicle by FIPE code alone, with the same first-match rule.
-            var uri = $"{urlCotacao}GetVeiculoByFipe?code=YOUR_FUNCTION_KEY&codigo-fipe={Uri.EscapeDataString(codigoFipe)}";
+            var uri = $"{veiculoUrl}GetVeiculoByFipe?code=YOUR_FUNCTION_KEY&codigo-fipe={Uri.EscapeDataString(codigoFipe)}";
             using (var httpClient = new HttpClient())
             {
                 var response = httpClient.GetStringAsync(uri).Result;

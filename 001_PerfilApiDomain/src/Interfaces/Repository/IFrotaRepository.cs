@@ -15,7 +15,7 @@ namespace PerfilApi.Domain.Interfaces.Repository
 
         Task<IList<ItemFrota>> GetItensFrotaByChave(Guid chave);
 
-        Task<string> AddDocumentoFrota(string v, Stream stream);
+        Task<string> AddDocumentoFrota(string nomeArquivo, Stream stream);
 
         Task AddOrUpdateFrota(Frota model);
 

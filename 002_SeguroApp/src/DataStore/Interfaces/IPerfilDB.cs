@@ -12,13 +12,13 @@ namespace SeguroApp.DataStore.Interfaces
         IEnumerable<Perfil> GetUltimoNaoTerminado();
         Perfil GetById(long id);
         void Update(Perfil perfil);
-        void UpdateStatus(long id, Status cotando);
+        void UpdateStatus(long id, Status status);
         void DeleteById(long id);
         Perfil GetUltimoPerfil();
         /// <summary>
         /// Chave must be a Guid string; PerfilAutomovelDB parses it.
         /// </summary>
-        void UpdateStatus(string chave, Status pronto);
+        void UpdateStatus(string chave, Status status);
         void UpdateCotacaoExpirada(long id, bool cotacaoExpirada);
     }
 }

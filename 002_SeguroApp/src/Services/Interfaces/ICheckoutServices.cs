@@ -29,6 +29,6 @@ namespace SeguroApp.Services.Interfaces
         /// <summary>
         /// Takes the same id and key pair as GetDadosCompra.
         /// </summary>
-        Task<AgendamentoRenovacao> GetDadosApolice(long perfilId, string v);
+        Task<AgendamentoRenovacao> GetDadosApolice(long perfilId, string chave);
     }
 }

@@ -261,9 +261,9 @@ namespace SeguroApp.ViewModels.Formularios
 
             // The estimate is a fixed window from now, not from server data: started at 14:00 it
             // shows "14:03 - 14:30".
-            var dataHoraAtualRelatar = DateTimeOffset.Now;
-            var dataHoraPrevisaoInicio = dataHoraAtualRelatar.AddMinutes(3);
-            var dataHoraPrevisaoTermino = dataHoraAtualRelatar.AddMinutes(30);
+            var agora = DateTimeOffset.Now;
+            var dataHoraPrevisaoInicio = agora.AddMinutes(3);
+            var dataHoraPrevisaoTermino = agora.AddMinutes(30);
 
             PrevisaoCotacao = $"🕒  Previsão término {dataHoraPrevisaoInicio:HH:mm} - {dataHoraPrevisaoTermino:HH:mm}";
         }

@@ -157,7 +157,7 @@ namespace SeguroApp.Views.Formularios
 
         private void GetPrevious()
         {
-            bool isReversed = false;
+            bool pegarAnterior = false;
             // Walks visible pages from last to first; the page that follows the current one in
             // this order is the previous step. If the current page is hidden or first, nothing
             // changes.
@@ -166,7 +166,7 @@ namespace SeguroApp.Views.Formularios
                                            .ThenByDescending(x=>x.IndiceView))
             {
 
-                if (isReversed)
+                if (pegarAnterior)
                 {
                     currentGroup = item.IndiceGrupo;
                     _viewModel.ActualStep = item.IndiceView;
@@ -182,7 +182,7 @@ namespace SeguroApp.Views.Formularios
 
                 if (item.IndiceView == _viewModel.ActualStep && item.IndiceGrupo == currentGroup)
                 {
-                    isReversed = true;
+                    pegarAnterior = true;
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace SeguroApp.Views.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
-        private bool modalIsOpen = false;
+        private bool verificandoResultado = false;
         public Home()
         {
             InitializeComponent();
@@ -192,9 +192,9 @@ namespace SeguroApp.Views.Pages
             // Keeps a second CheckOpenResult call out while one is still running, since
             // OnAppearing can fire again while the push is in progress. The flag is always reset
             // in the finally block, so a failure cannot leave it stuck at true.
-            if (this.modalIsOpen)
+            if (this.verificandoResultado)
                 return;
-            modalIsOpen = true;
+            verificandoResultado = true;
 
             try
             {
@@ -229,7 +229,7 @@ namespace SeguroApp.Views.Pages
             }
             finally
             {
-                modalIsOpen = false;
+                verificandoResultado = false;
             }
         }
 

@@ -116,9 +116,9 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                     var listaRelacaoCondutor = await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("RelacaoSeguradoCondutorJuridica");
                     // OrderByDescending on a bool puts the true match first; the remaining items
                     // keep their order because the sort is stable.
-                    foreach (var cnpj in listaRelacaoCondutor.OrderByDescending(x => x.Key == RelacaoSegurado?.Key))
+                    foreach (var item in listaRelacaoCondutor.OrderByDescending(x => x.Key == RelacaoSegurado?.Key))
                     {
-                        OpcoesRelacaoSegurado.Add(new ChaveValorViewModel(cnpj) { IsSelected = RelacaoSegurado?.Key == cnpj.Key });
+                        OpcoesRelacaoSegurado.Add(new ChaveValorViewModel(item) { IsSelected = RelacaoSegurado?.Key == item.Key });
                     }
                 }
                 else

@@ -369,11 +369,11 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                 // OrderByDescending on a bool puts the option matching the current answer first.
                 // It is a stable sort, so the other options keep the order the service returned.
                 // With no answer, every comparison is false and the order is unchanged.
-                foreach (var GetConfiguracao in (await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("SeguradoraAnterior")).OrderByDescending(x => x.Key == Seguradora?.Key))
+                foreach (var opcao in (await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("SeguradoraAnterior")).OrderByDescending(x => x.Key == Seguradora?.Key))
                 {
                     // The selected flag is set by Key equality with the answer held now. Restore
                     // saved answers before calling this, or nothing is marked.
-                    OpcoesSeguradora.Add(new ChaveValorViewModel(GetConfiguracao) { IsSelected = Seguradora?.Key == GetConfiguracao.Key });
+                    OpcoesSeguradora.Add(new ChaveValorViewModel(opcao) { IsSelected = Seguradora?.Key == opcao.Key });
                 }
             }
             catch (Exception e)
@@ -396,9 +396,9 @@ namespace SeguroApp.ViewModels.Formularios.Auto
             try
             {
                 OpcoesPeriodoDeUso.Clear();
-                foreach (var GetConfiguracao in (await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("PeriodoUso")).OrderByDescending(x => x.Key == PeriodoDeUso?.Key))
+                foreach (var opcao in (await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("PeriodoUso")).OrderByDescending(x => x.Key == PeriodoDeUso?.Key))
                 {
-                    OpcoesPeriodoDeUso.Add(new ChaveValorViewModel(GetConfiguracao) { IsSelected = PeriodoDeUso?.Key == GetConfiguracao.Key });
+                    OpcoesPeriodoDeUso.Add(new ChaveValorViewModel(opcao) { IsSelected = PeriodoDeUso?.Key == opcao.Key });
                 }
             }
             catch (Exception e)
@@ -423,9 +423,9 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                 OpcoesAssociadoMotoClube.Clear();
                 // Unlike its siblings, this reads the backing field instead of the property. Both
                 // hold the same value, because the setter only stores it.
-                foreach (var GetConfiguracao in (await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("Associado")).OrderByDescending(x => x.Key == associadoMotoClube?.Key))
+                foreach (var opcao in (await DependencyService.Get<IChaveValorService>().GetConfiguracaoByKeyId("Associado")).OrderByDescending(x => x.Key == associadoMotoClube?.Key))
                 {
-                    OpcoesAssociadoMotoClube.Add(new ChaveValorViewModel(GetConfiguracao) { IsSelected = associadoMotoClube?.Key == GetConfiguracao.Key });
+                    OpcoesAssociadoMotoClube.Add(new ChaveValorViewModel(opcao) { IsSelected = associadoMotoClube?.Key == opcao.Key });
                 }
             }
             catch (Exception e)

@@ -52,8 +52,8 @@ namespace SeguroApp.Views.Questions.Caminhao
                 .Select(c => { c.IsSelected = false; return c; })
                 .ToList();
 
-                var ChaveValorView = (ChaveValorViewModel)e.Item;
-                if (ChaveValorView != null) ChaveValorView.IsSelected = true;
+                var item = (ChaveValorViewModel)e.Item;
+                if (item != null) item.IsSelected = true;
             }
             catch (Exception ex)
             {

@@ -44,8 +44,8 @@ namespace SeguroApp.Views.Questions.Caminhao
 					return c;
 				}).ToList();
 
-				var x = (ChaveValorViewModel)e.Item;
-				if (x != null) x.IsSelected = true;
+				var item = (ChaveValorViewModel)e.Item;
+				if (item != null) item.IsSelected = true;
 
 			}
 			catch (Exception ex)

@@ -38,9 +38,9 @@ namespace SeguroApp.Views.Questions.Caminhao
                 // option so that only the tapped one stays marked.
                 _viewModel.CaminhaoViewModel.OpcoesSeguroCarga.Select(c => { c.IsSelected = false; return c; }).ToList();
 
-                var variavel = (ChaveValorViewModel)e.Item;
-                if (variavel != null)
-                    variavel.IsSelected = true;
+                var item = (ChaveValorViewModel)e.Item;
+                if (item != null)
+                    item.IsSelected = true;
             }
             catch (Exception ex)
             {

@@ -28,11 +28,11 @@ namespace SeguroApp.Views.Questions.Checkout
 
         public Task Initialize()
         {
-            var cpf = _viewModel.Documento;
+            var documento = _viewModel.Documento;
 
             // Continuing is allowed only when the stored document passes validation, so an invalid
             // or empty value keeps the step disabled until the user corrects it.
-            _viewModel.IsEnabled = ValidaDocumento.IsValid(cpf);
+            _viewModel.IsEnabled = ValidaDocumento.IsValid(documento);
             txtNome.Focus();
             DependencyService.Get<IAnalyticsService>().TrackInfo("Entrou no Campo Documento", new Dictionary<string, string> { { "Tela", "DocumentoView" }, { "Evento", "Initialize" } });
             // Fire-and-forget so the conversion metric never delays showing the step; any failure

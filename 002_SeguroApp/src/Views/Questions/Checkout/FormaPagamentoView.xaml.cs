@@ -24,10 +24,10 @@ namespace SeguroApp.Views.Questions.Checkout
 
         public IDictionary<Type, bool> ChangeStep()
         {
-            string DEBITO = "1";
-            string CREDITO = "2";
+            string CARTAO_CREDITO = "1";
+            string BOLETO = "2";
             string DEBITO_AUTOMATICO = "3";
-            string CARTAO_CREDITO = "4";
+            string CARTAO_PORTO = "4";
 
             Dictionary<Type, bool> stepDictionay = new Dictionary<Type, bool>();
 
@@ -48,7 +48,7 @@ namespace SeguroApp.Views.Questions.Checkout
 
             // Keys "1" and "4" both lead to the card steps. Each branch sets all nine steps, so
             // the whole set is flipped at once.
-            if (_viewModel.FormaPagamento.Key == DEBITO || _viewModel.FormaPagamento.Key == CARTAO_CREDITO)
+            if (_viewModel.FormaPagamento.Key == CARTAO_CREDITO || _viewModel.FormaPagamento.Key == CARTAO_PORTO)
             {
                 stepDictionay.Add(typeof(BancoView), false);
                 stepDictionay.Add(typeof(AgenciaView), false);
@@ -62,7 +62,7 @@ namespace SeguroApp.Views.Questions.Checkout
             }
 
             // Key "2" shows only the debit day and hides both the bank and the card steps.
-            if (_viewModel.FormaPagamento.Key == CREDITO)
+            if (_viewModel.FormaPagamento.Key == BOLETO)
             {
                 stepDictionay.Add(typeof(BancoView), false);
                 stepDictionay.Add(typeof(AgenciaView), false);

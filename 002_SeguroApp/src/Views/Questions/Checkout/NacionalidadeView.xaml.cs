@@ -45,10 +45,10 @@ namespace SeguroApp.Views.Questions.Checkout
                 return c;
             }).ToList();
             // A tap on a non-ChaveValorViewModel item throws here rather than yielding null.
-            var viewmodel = (ChaveValorViewModel)e.Item;
-            if (viewmodel != null)
+            var item = (ChaveValorViewModel)e.Item;
+            if (item != null)
             {
-                viewmodel.IsSelected = true;
+                item.IsSelected = true;
                 _ = Task.Run(() => _viewModel.SendMetricaConversao("Selecionou a Opção de Nacionalidade"));
             }
             // Advances even when no item was marked selected.

@@ -26,10 +26,10 @@ namespace SeguroApp.Views.Questions.Checkout
 
         public Task Initialize()
         {
-            var nome = _viewModel.OrgaoExpedidor;
+            var orgaoExpedidor = _viewModel.OrgaoExpedidor;
             // Re-validate the stored value on entry so returning to this step with valid data
             // keeps the next button enabled.
-            _viewModel.IsEnabled = ValidaOrgaoExpedidor.IsValid(nome);
+            _viewModel.IsEnabled = ValidaOrgaoExpedidor.IsValid(orgaoExpedidor);
             txtNome.Focus();
 
             // The "Tela" tag reads "NomeView" here, so these events group under that screen name.

@@ -49,10 +49,10 @@ namespace SeguroApp.Views.Questions.Seguro
                     return c;
                 }).ToList();
 
-                var click = (ChaveValorViewModel)e.Item;
+                var item = (ChaveValorViewModel)e.Item;
 
-                if (click != null)
-                    click.IsSelected = true;
+                if (item != null)
+                    item.IsSelected = true;
             }
             catch (Exception ex)
             {

@@ -49,16 +49,16 @@ namespace SeguroApp.Views.Questions.Seguro
 
                 // e.Item is cast directly, so items must be ChaveValorViewModel or this throws
                 // into the catch.
-                var selectedOpcaoCoberturaFogoRoubo = (ChaveValorViewModel)e?.Item;
+                var opcaoSelecionada = (ChaveValorViewModel)e?.Item;
 
-                if (selectedOpcaoCoberturaFogoRoubo != null)
-                    selectedOpcaoCoberturaFogoRoubo.IsSelected = true;
+                if (opcaoSelecionada != null)
+                    opcaoSelecionada.IsSelected = true;
 
                 DependencyService.Get<Services.Interfaces.IAnalyticsService>().TrackInfo("Selecionou o QuantidadeVeiculosResidencia",
                     new Dictionary<string, string> {
                         { "Tela", nameof(QuantidadeVeiculosResidenciaView) },
                         { "Evento", nameof(ItemsListView_ItemTapped) },
-                        { "OpcaoEscolhida", $"{selectedOpcaoCoberturaFogoRoubo?.Key}-{selectedOpcaoCoberturaFogoRoubo?.Value}-{selectedOpcaoCoberturaFogoRoubo?.Descricao}" }
+                        { "OpcaoEscolhida", $"{opcaoSelecionada?.Key}-{opcaoSelecionada?.Value}-{opcaoSelecionada?.Descricao}" }
                     });
             }
             catch (Exception ex) 

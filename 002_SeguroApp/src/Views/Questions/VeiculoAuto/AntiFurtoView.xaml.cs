@@ -62,8 +62,7 @@ namespace SeguroApp.Views.Questions.VeiculoAuto
                 if (item != null)
                     item.IsSelected = true;
 
-                var optSelecionada = DependencyService.Get<IAnalyticsService>();
-                optSelecionada.TrackInfo("Selecionou o AntiFurto", new System.Collections.Generic.Dictionary<string, string>() { { "Tela", "AntiFurtoView" }, { "Evento", "ItemsListView_ItemTapped" }, { "OpcaoEscolhida", $"{item?.Key}-{item?.Value}-{item?.Descricao}" } });
+                DependencyService.Get<IAnalyticsService>().TrackInfo("Selecionou o AntiFurto", new System.Collections.Generic.Dictionary<string, string>() { { "Tela", "AntiFurtoView" }, { "Evento", "ItemsListView_ItemTapped" }, { "OpcaoEscolhida", $"{item?.Key}-{item?.Value}-{item?.Descricao}" } });
 
             }
             catch (Exception er)

@@ -70,11 +70,11 @@ namespace SeguroApp.Views.Questions.Checkout.V2
             // ToList forces the lazy Select to run; without it no option would be cleared, so only
             // the newly chosen item stays IsSelected.
             _viewModel.OpcoesTipoDocumento.Select(c => { c.IsSelected = false; return c; }).ToList();
-            var addressSelected = e.CurrentSelection.FirstOrDefault() as ChaveValorViewModel;
-            if (addressSelected != null)
+            var tipoDocumentoSelecionado = e.CurrentSelection.FirstOrDefault() as ChaveValorViewModel;
+            if (tipoDocumentoSelecionado != null)
             {
-                addressSelected.IsSelected = true;
-                _ = Task.Run(() => _viewModel.SendMetricaConversao("Selecionou Opção de Parcela: " + addressSelected.Value));
+                tipoDocumentoSelecionado.IsSelected = true;
+                _ = Task.Run(() => _viewModel.SendMetricaConversao("Selecionou Opção de Parcela: " + tipoDocumentoSelecionado.Value));
             }
             _viewModel.IsEnabled = _viewModel.IsDocumentoPreenchido;
             // Focus is queued on the main thread so it runs after the selection change has
