@@ -1,3 +1,4 @@
+using PerfilApi.Domain.Entities.Enums;
 using System;
 using System.Collections.Generic;
 
@@ -40,19 +41,20 @@ namespace PerfilApi.Domain.Entities
         public long Id { get; set; }
         public Guid IdPesquisaCotacao { get; set; }
         /// <summary>
-        /// Processing order by Tipo: 1 first, then 5, then 2, and every other type last.
+        /// Processing order by Tipo: CotacaoPadrao first, then CotacaoCustomizada, then
+        /// CotacaoPadraoFranquiaReduzida, and every other type last.
         /// </summary>
         public int OrdemCalculo
         {
             get
             {
-                if (Tipo == 1)
+                if (Tipo == (int)TipoCotacao.CotacaoPadrao)
                     return 1;
 
-                if (Tipo == 5)
+                if (Tipo == (int)TipoCotacao.CotacaoCustomizada)
                     return 2;
 
-                if (Tipo == 2)
+                if (Tipo == (int)TipoCotacao.CotacaoPadraoFranquiaReduzida)
                     return 3;
 
                 return 4;

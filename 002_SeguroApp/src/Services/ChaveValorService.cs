@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using PerfilApi.Domain.Model;
 using Polly;
 using SeguroApp.DataStore.Interfaces;
+using SeguroApp.Infrastructure;
 using SeguroApp.Services.Interfaces;
 using Xamarin.Forms;
 
@@ -22,8 +23,8 @@ namespace SeguroApp.Services
             var chavesValores = ChaveValorDB.GetByKeyId(keyId);
             if (chavesValores.Count() > 0 && !forceRefresh)
             {
-                // Delays cached results by 350 milliseconds before returning them.
-                await System.Threading.Tasks.Task.Delay(350);
+                // Delays cached results by AppSettings.DelayLoading before returning them.
+                await Task.Delay(AppSettings.DelayLoading);
                 // Keeps the first entry for each Key so that duplicates in the cache are removed.
                 return chavesValores.GroupBy(p => p.Key).Select(g => g.First()).ToList();
             }

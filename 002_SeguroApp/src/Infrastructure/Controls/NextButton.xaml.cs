@@ -37,7 +37,7 @@ namespace SeguroApp.Infrastructure.Controls
             btnNext.frmButton.IsEnabled = (bool)isEnabled;
             if ((bool)isEnabled)
             {
-                btnNext.frmButton.BackgroundColor = Color.FromHex("#0063c0");
+                btnNext.frmButton.BackgroundColor = AppSettings.PrimaryColor;
                 btnNext.lblBtnText.TextColor = Color.White;
             }
             else

@@ -235,8 +235,7 @@ namespace SeguroApp.Views.Pages
 
         internal async Task GoToCotacoes()
         {
-            var nvGeracao = new NavigationPage(new Cotacoes(false));
-            await Navigation.PushAsync(nvGeracao);
+            await Navigation.PushAsync(new NavigationPage(new Cotacoes(false)));
         }
 
         private async void MenuHamburguer_Tapped(object sender, EventArgs e)
@@ -250,12 +249,10 @@ namespace SeguroApp.Views.Pages
 
 			// The menu is wrapped in its own NavigationPage so that pages opened from it can push
 			// inside the modal.
-			NavigationPage Nv = new NavigationPage(new MenuHamburguerPage()
+			await Navigation.PushModalAsync(new NavigationPage(new MenuHamburguerPage()
 			{
-				BackgroundColor = new Color(255, 255, 255, 1)
-			});
-
-			await Navigation.PushModalAsync(Nv);
+				BackgroundColor = Color.White
+			}));
 
 			loading.IsVisible = false;
 
