@@ -392,7 +392,7 @@ namespace PerfilApi.Domain.Entities
         }
         /// <summary>
         /// Numeric key of the insurer, returned as a string. An insurer without a key, such as
-        /// ITAU, SUHAI? no, ITURAN or NaoImplementada, gets "".
+        /// ITAU, ITURAN or NaoImplementada, gets "".
         /// </summary>
         public string GetKeySeguradora()
         {
