@@ -49,7 +49,7 @@ namespace SeguroApp.Tests.Jobs
         static string[] Itens(string tela) => tela.Split('\n').Where(l => Regex.IsMatch(l, @"^\d+\s+item")).ToArray();
 
         [Fact]
-        public void B3_LinkTrazOPerfil_EJ2_MinhasCotacoesMostraSeuStatus()
+        public void LinkTrazOPerfil_EMinhasCotacoesMostraSeuStatus()
         {
             var tela = Link(app.Semear("Lia Link"));
 
@@ -61,7 +61,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void J3_ContinuarPreenchimento_AbreOFormularioComOPerfilGuardado()
+        public void ContinuarPreenchimento_AbreOFormularioComOPerfilGuardado()
         {
             Link(app.Semear("Bia Rascunho", cotada: false));
             Assert.Contains("item: Em preenchimento | Segurado: Bia Rascunho", app.MinhasCotacoes());
@@ -97,7 +97,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void J4_ExcluirCotacao_TiraOCartao()
+        public void ExcluirCotacao_TiraOCartao()
         {
             Link(app.Semear("Duda Exclui", cotada: false));
             app.MinhasCotacoes();
@@ -108,7 +108,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void J5_RecalcularCotacaoExpirada_MostraOsNovosResultados()
+        public void RecalcularCotacaoExpirada_MostraOsNovosResultados()
         {
             var p = app.Semear("Rui Recalcula");
             Link(p);
@@ -135,7 +135,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void J6_Resultados_EmReais_BuscaComparaEFiltra()
+        public void Resultados_EmReais_BuscaComparaEFiltra()
         {
             var tela = Resultados("Gil Resultados");
 
@@ -164,7 +164,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void J7_DetalheDaCotacao_EAjudaDaCobertura()
+        public void DetalheDaCotacao_EAjudaDaCobertura()
         {
             Resultados("Ivo Detalhe");
 
@@ -180,7 +180,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void J8_CustomizarCobertura_RecotaEMostraAsCustomizadas()
+        public void CustomizarCobertura_RecotaEMostraAsCustomizadas()
         {
             Resultados("Caio Customiza");
             app.Phone.Do("tap " + app.Phone.Lines.First(l => l.Text.StartsWith("grid (tap)")).Number);
@@ -228,7 +228,7 @@ namespace SeguroApp.Tests.Jobs
         [Theory]
         [InlineData("")]
         [InlineData("opened")]
-        public void B1_PushDeResultadoPronto_AbreOsResultados(string modo)
+        public void PushDeResultadoPronto_AbreOsResultados(string modo)
         {
             var p = app.Semear("Nina Push " + modo);
             app.VoltarParaHome();
@@ -240,7 +240,7 @@ namespace SeguroApp.Tests.Jobs
         }
 
         [Fact]
-        public void B2_ResultadoPendente_AbreQuandoAHomeAparece()
+        public void ResultadoPendente_AbreQuandoAHomeAparece()
         {
             var p = app.Semear("Olga Pendente");
             app.MinhasCotacoes();
