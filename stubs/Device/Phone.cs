@@ -223,8 +223,6 @@ namespace SeguroApp.Device
             return line?.Number ?? throw new PhoneException($"no line shows '{text}'");
         }
 
-        static int Number(string text) => int.TryParse(text.Trim(), out var n) ? n : throw new PhoneException($"not a line number: '{text}'");
-
         Line LineAt(int n) => n >= 1 && n <= lines.Count ? lines[n - 1] : throw new PhoneException($"there is no line {n} (the screen has {lines.Count})");
 
         #region Actions
@@ -814,7 +812,7 @@ namespace SeguroApp.Device
         static string Displayed(Picker picker, object item)
         {
             var probe = new Label { BindingContext = item };
-            var binding = (BindingBase)picker.ItemDisplayBinding;
+            var binding = picker.ItemDisplayBinding;
             probe.SetBinding(Label.TextProperty, binding is Binding b ? new Binding(b.Path, b.Mode, b.Converter, b.ConverterParameter, b.StringFormat) : binding);
             return probe.Text;
         }

@@ -1,5 +1,5 @@
 // Stand-in for the broker's backend that the app calls (the perfil, veiculoapi, admin-api, metricas
-// and fale-conosco hosts, E1-E46 in the survey): one ASP.NET Core server on 127.0.0.1 that routes by
+// and fale-conosco hosts): one ASP.NET Core server on 127.0.0.1 that routes by
 // path only, keeps in memory what it is sent and answers from it. The vehicle catalog, option lists,
 // insurers, banks and coupons come from dados.json. Quotes are computed by Cotador and their
 // progress is pushed on the SignalR hub at /api ("newMessage"). Sign-in codes are written to the
@@ -59,7 +59,7 @@ namespace PerfilApi
     public static class Server
     {
         /// <summary>Pause between two pushed quote steps.</summary>
-        const int Passo = 300;
+        const int PausaEntreEtapas = 300;
 
         static readonly JsonSerializerSettings Json = new JsonSerializerSettings { ContractResolver = new SomenteGravaveis() };
 
@@ -89,7 +89,7 @@ namespace PerfilApi
             var hub = app.Services.GetRequiredService<IHubContext<CotacaoHub>>();
             app.MapHub<CotacaoHub>("/api");
 
-            // Profile and its parts (E1-E5, E11, E13-E15).
+            // Profile and its parts.
             app.MapPost("/api/Perfil", async (HttpRequest r) =>
             {
                 var perfil = await Ler<Perfil>(r);
@@ -144,7 +144,7 @@ namespace PerfilApi
                 lock (m) return Resposta(m.Perfis.Values.OrderByDescending(p => p.DataModificacao).Take(10).Select(p => new PerfilChave { Id = p.Id, Chave = p.Chave }).ToList());
             });
 
-            // Quotes (E6, E7, E16 above, E37).
+            // Quotes (the custom calculation is posted above, with the profile's parts).
             app.MapPost("/api/EnviarCorretor", async (HttpRequest r) =>
             {
                 var chave = await Ler<PerfilChave>(r);
@@ -198,7 +198,7 @@ namespace PerfilApi
                 }
             });
 
-            // Options and vehicle catalog (E17, E23-E27).
+            // Options and vehicle catalog.
             app.MapGet("/api/GetConfiguracoes", (HttpRequest r) =>
             {
                 string key = r.Query["key"];
@@ -230,8 +230,8 @@ namespace PerfilApi
                         RowKey = $"{a.Ano} {a.Combustivel}"
                     })).ToList()));
 
-            // Purchase, proposal and policy (E28, E40, E45, E46, E41), renewal (E29), banks and
-            // coupons (E39, E36), and the files they refer to (E22).
+            // Purchase, proposal and policy, renewal, banks and coupons, and the files they refer
+            // to.
             app.MapPost("/api/PostDadosCompra", async (HttpRequest r) =>
             {
                 var (compra, arquivo) = await LerComArquivo<DadosCompra>(r);
@@ -348,7 +348,7 @@ namespace PerfilApi
                 }).ToList());
             });
 
-            // Users and sign-in codes (E30-E35).
+            // Users and sign-in codes.
             app.MapPost("/api/PostUsuario", async (HttpRequest r) =>
             {
                 var u = await Ler<Usuario>(r);
@@ -399,7 +399,7 @@ namespace PerfilApi
             });
             Parte<Perfil>(app, m, "/api/PostUsuarioPerfil", x => (x.Id, x.Chave), (p, x) => p.UserId = x.UserId);
 
-            // What is only recorded (E18-E21, E38, E43, E44).
+            // What is only recorded.
             app.MapPost("/api/PostTagWorkItem", (HttpRequest r) => m.Registrar("tag", $"Id={r.Query["Id"]} chave={r.Query["chave"]} tag={r.Query["tag"]}"));
             app.MapPost("/api/PostComentarioWorkItem", (HttpRequest r) => m.Registrar("comentario", $"Id={r.Query["Id"]} chave={r.Query["chave"]} comentario={r.Query["comentario"]}"));
             app.MapPost("/api/PostConversao", async (HttpRequest r) => m.Registrar("conversao", await Texto(r)));
@@ -471,7 +471,7 @@ namespace PerfilApi
             {
                 for (int espera = 0; Volatile.Read(ref m.Conectados) == 0 && espera < 100; espera++)
                     await Task.Delay(100);
-                await Task.Delay(Passo);
+                await Task.Delay(PausaEntreEtapas);
                 for (int i = 0; i < etapas.Length; i++)
                 {
                     if (i == etapas.Length - 1)
@@ -498,7 +498,7 @@ namespace PerfilApi
                         }
                     }
                     await hub.Clients.All.SendAsync("newMessage", new CotacaoStatusMessage { Chave = chave, Status = etapas[i].Item1, StatusMessage = etapas[i].Item2 });
-                    await Task.Delay(Passo);
+                    await Task.Delay(PausaEntreEtapas);
                 }
             }
             catch (Exception e)

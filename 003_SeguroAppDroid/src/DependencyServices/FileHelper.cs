@@ -38,10 +38,10 @@ namespace SeguroApp.Droid.DependencyServices
 
         public void WriteFile(string content)
         {
-            var documentsPath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-            var filename = Path.Combine(documentsPath, "log.txt");
+            var downloadsPath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+            var filePath = Path.Combine(downloadsPath, "log.txt");
 
-            using (StreamWriter streamWriter = new StreamWriter(filename, true))
+            using (StreamWriter streamWriter = new StreamWriter(filePath, true))
             {
                 streamWriter.WriteLine(content);
             }

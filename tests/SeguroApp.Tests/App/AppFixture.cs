@@ -70,9 +70,9 @@ namespace SeguroApp.Tests.App
         public PerfilChave Semear(string nome, bool cotada = true)
         {
             var memoria = Servidor.Memoria;
-            var p = Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 });
+            var p = Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = TipoVeiculo.Carro });
             Post<object>("VeiculoSegurado", new { PerfilId = p.Id, p.Chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
-                Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
+                Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = TipoVeiculo.Carro, Fabricante = new { Nome = "FIAT" } } });
             Post<object>("Segurado", new { PerfilId = p.Id, p.Chave, Nome = nome, CpfCnpj = "529.982.247-25", CepResidencia = "01310-100", Celular = "(11) 98765-4321",
                 DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18 });
             Post<object>("Seguro", new { PerfilId = p.Id, p.Chave, TipoSeguro = new { Key = "0", Value = "Seguro novo" } });

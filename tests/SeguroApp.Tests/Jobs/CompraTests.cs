@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using PerfilApi.Domain.Entities;
+using PerfilApi.Domain.Entities.Enums;
 using SeguroApp.Tests.App;
 using Xunit;
 using PerfilChave = PerfilApi.Domain.Model.PerfilChave;
@@ -23,10 +24,10 @@ namespace SeguroApp.Tests.Jobs
         {
             if (perfil != null)
                 return perfil;
-            var p = app.Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = 1 });
+            var p = app.Post<PerfilChave>("Perfil", new { Status = Status.Iniciado, TipoVeiculo = TipoVeiculo.Carro });
             var (id, chave) = (p.Id, p.Chave);
             app.Post<object>("VeiculoSegurado", new { PerfilId = id, Chave = chave, Placa = "ABC-1D23", AnoModelo = 2022, AnoFabricacao = 2022, CodigoFipe = "001490-0",
-                Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = 1, Fabricante = new { Nome = "FIAT" } } });
+                Veiculo = new { CodigoFipe = "001490-0", Modelo = "ARGO", Versao = "DRIVE 1.0 FLEX 6V 5P", TipoVeiculo = TipoVeiculo.Carro, Fabricante = new { Nome = "FIAT" } } });
             app.Post<object>("Segurado", new { PerfilId = id, Chave = chave, Nome = "Maria Souza", CpfCnpj = "529.982.247-25", CepResidencia = "01310-100",
                 DataNascimento = new DateTime(1985, 3, 10), IdadePrimeiraHabilitacao = 18,
                 Email = "maria@example.com", Celular = "(11) 98888-7777", Genero = new { Key = "F" }, EstadoCivil = new { Key = "1" } });
