@@ -101,9 +101,9 @@ namespace SeguroApp
             // an empty text.
             var ex = e.ExceptionObject as Exception;
 
-            if (ex is AggregateException)
+            if (ex is AggregateException aggregate)
             {
-                foreach (var inner in (ex as AggregateException).InnerExceptions)
+                foreach (var inner in aggregate.InnerExceptions)
                 {
                     DependencyService
                         .Get<IErrorService>()

@@ -25,13 +25,13 @@ namespace SeguroApp.Services
             .Replace("[Id]", perfilId.ToString())
             .Replace("[chave]", chave.ToString())
             .Replace("[tag]", tag);
-            var resp = await ServiceConnection.HttpClient.PostAsync(urlEndpoint, content);
+            await ServiceConnection.HttpClient.PostAsync(urlEndpoint, content);
         }
 
         public async Task AddComentarioWorkItem(string comentario, long perfilId, Guid chave)
         {
             var content = new System.Net.Http.StringContent("", System.Text.Encoding.UTF8, "application/json");
-            var resp = await ServiceConnection.HttpClient.PostAsync(
+            await ServiceConnection.HttpClient.PostAsync(
             "https://workitems.example/api/PostComentarioWorkItem?code=YOUR_FUNCTION_KEY&Id=[Id]&chave=[chave]&comentario=[comentario]"
             .Replace("[Id]", perfilId.ToString())
             .Replace("[chave]", chave.ToString())
@@ -69,7 +69,7 @@ namespace SeguroApp.Services
             var content = new System.Net.Http.StringContent(metricaConversaoSerialized, System.Text.Encoding.UTF8, "application/json");
             string urlEndpoint =
             "https://metrics.example/api/PostConversao?code=YOUR_FUNCTION_KEY";
-            var resp = await ServiceConnection.HttpClient.PostAsync(urlEndpoint, content);
+            await ServiceConnection.HttpClient.PostAsync(urlEndpoint, content);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace SeguroApp.Services
             "https://workitems.example/api/PostTagWorkItem?code=YOUR_FUNCTION_KEY&Id=0&chave=[chave]&tag=[tag]"
             .Replace("[chave]", chave.ToString())
             .Replace("[tag]", tag);
-            var resp = await ServiceConnection.HttpClient.PostAsync(urlEndpoint, content);
+            await ServiceConnection.HttpClient.PostAsync(urlEndpoint, content);
         }
     }
 }

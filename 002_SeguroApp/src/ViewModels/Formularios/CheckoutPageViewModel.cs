@@ -1372,7 +1372,7 @@ namespace SeguroApp.ViewModels.Formularios
                     CepCobranca = dados.CEP;
                     ContaCorrente = dados.ContaCorrente;
                     DiaPagamento = new ChaveValorViewModel(new ChaveValor { Key = dados.DiaVencimento.ToString() });
-                    BancoDebitoEmConta = new ChaveValorViewModel(new ChaveValor { Key = dados.NomeBanco?.ToString() });
+                    BancoDebitoEmConta = new ChaveValorViewModel(new ChaveValor { Key = dados.NomeBanco });
                     TipoCartao = dados.TipoCartao;
                     NumeroCartao = dados.NumeroCartao ?? "";
                     NumeroEnderecoCobranca = dados.NumeroEndereco ?? "";

@@ -379,11 +379,11 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                 // is built from the clock instead.
                 if (AnosModelo.Count == 0)
                 {
-                    var anoFinalM1 = DateTime.Now.Year;
-                    var anoInicialM1 = anoFinalM1 - 20;
+                    var anoAtual = DateTime.Now.Year;
+                    var anoLimite = anoAtual - 20;
                     // Starts one year past the current year and counts down 21 entries; in 2024
                     // this lists 2025 down to 2005, newest first.
-                    for (var i = anoFinalM1 + 1; i > anoInicialM1; i--)
+                    for (var i = anoAtual + 1; i > anoLimite; i--)
                     {
                         AnosModelo.Add(new BaseListItem { Descricao = $"{i}", IsSelected = $"{i}" == AnoModelo?.Descricao });
                     }
@@ -414,15 +414,14 @@ namespace SeguroApp.ViewModels.Formularios.Auto
                     // int.Parse throws on a non-numeric description; the catch below then logs it
                     // and leaves the list empty or with one entry. AnoModelo must be set before
                     // this runs, or the null dereference is also caught here.
-                    var tInt = int.Parse(AnoModelo.Descricao);
+                    var anoModelo = int.Parse(AnoModelo.Descricao);
                     // Offers the model year minus one and, when it is not in the future, the model
                     // year itself; for model 2025 in 2024 only 2024 is offered, for model 2020
                     // both 2019 and 2020 are offered.
-                    var t1 = tInt - 1;
-                    var t = tInt;
-                    AnosFabricacao.Add(new BaseListItem { Descricao = $"{t1}", IsSelected = $"{t1}" == AnoFabricacao?.Descricao });
-                    if (t <= DateTime.Now.Year)
-                        AnosFabricacao.Add(new BaseListItem { Descricao = $"{t}", IsSelected = $"{t}" == AnoFabricacao?.Descricao });
+                    var anoAnterior = anoModelo - 1;
+                    AnosFabricacao.Add(new BaseListItem { Descricao = $"{anoAnterior}", IsSelected = $"{anoAnterior}" == AnoFabricacao?.Descricao });
+                    if (anoModelo <= DateTime.Now.Year)
+                        AnosFabricacao.Add(new BaseListItem { Descricao = $"{anoModelo}", IsSelected = $"{anoModelo}" == AnoFabricacao?.Descricao });
                 }
                 await Task.CompletedTask;
                 return;
