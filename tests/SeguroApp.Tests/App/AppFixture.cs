@@ -104,6 +104,21 @@ namespace SeguroApp.Tests.App
             return Phone.Do("tap " + Phone.Lines.Skip(cartao).First(l => l.Text.Contains(texto)).Number);
         }
 
+        /// <summary>Runs the phone commands with the backend out of reach, as when the network is down; returns the last screen.</summary>
+        public string SemServidor(params string[] comandos)
+        {
+            var url = Environment.GetEnvironmentVariable("SEGUROAPP_API_URL");
+            Environment.SetEnvironmentVariable("SEGUROAPP_API_URL", "http://127.0.0.1:1");
+            try
+            {
+                var tela = "";
+                foreach (var comando in comandos)
+                    tela = Phone.Do(comando);
+                return tela;
+            }
+            finally { Environment.SetEnvironmentVariable("SEGUROAPP_API_URL", url); }
+        }
+
         public void Dispose() => Servidor.Dispose();
     }
 

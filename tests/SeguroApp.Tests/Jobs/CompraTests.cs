@@ -97,6 +97,12 @@ namespace SeguroApp.Tests.Jobs
             Assert.Contains("Forma de pagamento: Débito em Conta", tela);
             Assert.Contains("Banco: Itaú", tela);
 
+            // A save that fails shows the error and confirms nothing.
+            tela = app.SemServidor("tap Confirmar compra");
+            Assert.Contains("Erro ao efetuar a compra", tela);
+            Assert.DoesNotContain("Parabéns pela sua compra", tela);
+            app.Phone.Do("answer Ok");
+
             Assert.Contains("Parabéns pela sua compra", app.Phone.Do("tap Confirmar compra"));
             tela = app.Phone.Do("tap Acompanhar solicitação");
 

@@ -1346,6 +1346,7 @@ namespace SeguroApp.ViewModels.Formularios
                 var dadosLog = JsonConvert.DeserializeObject<DadosCompra>(JsonConvert.SerializeObject(dadosCompralog));
                 dadosLog.NumeroCartao = null;
                 DependencyService.Get<IErrorService>().TrackError(JsonConvert.SerializeObject(dadosLog));
+                throw;
             }
             finally
             {
