@@ -162,6 +162,14 @@ namespace SeguroApp.Tests.Jobs
             app.Phone.Do("photo " + foto);
             tela = app.Phone.Do("select Tirar Foto");
             Assert.Contains("Confira a Apólice do Seguro Atual", tela);
+
+            // An upload that fails is told, and the quote still asks for the data.
+            Assert.Contains("Houve um erro ao enviar os dados da sua Apólice", app.SemServidor("tap frame (tap): Continuar"));
+            app.Phone.Do("answer Ok");
+            Assert.Contains("ENVIAR DADOS", app.Phone.Do("tap OK"));
+            app.Phone.Do("tap ENVIAR DADOS");
+            app.Phone.Do("photo " + foto);
+            app.Phone.Do("select Tirar Foto");
             Assert.Contains("Recebemos os dados da sua Apólice", app.Phone.Do("tap frame (tap): Continuar"));
             tela = app.Phone.Do("tap OK");
             Assert.StartsWith("=== ResultadoCotacao", tela);

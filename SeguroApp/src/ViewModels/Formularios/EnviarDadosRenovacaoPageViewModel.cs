@@ -282,7 +282,7 @@ namespace SeguroApp.ViewModels.Formularios
         }
 
         /// <summary>
-        /// Errors are logged and swallowed, so the caller cannot tell a failed upload from a
+        /// Errors are logged and rethrown, so the caller can tell a failed upload from a
         /// successful one; IsBusy is always reset.
         /// </summary>
         internal async Task EnviarDadosRenovacao()
@@ -310,6 +310,7 @@ namespace SeguroApp.ViewModels.Formularios
             catch (Exception ex)
             {
                 DependencyService.Get<IErrorService>().TrackError(ex, "Erro buscando as SalvarDadosCompra ");
+                throw;
             }
             finally { IsBusy = false; }
         }

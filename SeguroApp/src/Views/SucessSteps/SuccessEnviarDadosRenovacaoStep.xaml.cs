@@ -28,8 +28,9 @@ namespace SeguroApp.Views.SucessSteps
             }
             catch (Exception e)
             {
-                // Failures are only logged, not rethrown, so the step still finishes.
+                // Failures are logged and shown, not rethrown, so the step still finishes.
                 DependencyService.Get<IErrorService>().TrackError(e, "Erro Enviando os dados da renovação anterior");
+                await Application.Current.MainPage.DisplayAlert("Erro", "Houve um erro ao enviar os dados da sua Apólice, tente novamente.", "Ok");
             }
             finally
             {
