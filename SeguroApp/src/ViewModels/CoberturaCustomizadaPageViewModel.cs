@@ -598,6 +598,7 @@ namespace SeguroApp.ViewModels
             catch (Exception ex)
             {
                 DependencyService.Get<IErrorService>().TrackError(ex, "Erro salvando calculos customizados.");
+                throw;
             }
         }
     }

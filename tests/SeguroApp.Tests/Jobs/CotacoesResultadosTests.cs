@@ -185,12 +185,23 @@ namespace SeguroApp.Tests.Jobs
             Resultados("Caio Customiza");
             app.Phone.Do("tap " + app.Phone.Lines.First(l => l.Text.StartsWith("grid (tap)")).Number);
 
+            var passos = new[] { "type 7 10", "tap Continuar", "select Guincho 200 km", "select NÃO", "select Vidros, faróis e lanternas" };
+
+            // With the backend out of reach the save fails, once the online check has waited out its
+            // retries, and the screen does not say the quote was received.
             Assert.StartsWith("=== CustomizarCoberturaPage", app.Phone.Do("tap CUSTOMIZAR"));
-            app.Phone.Do("type 7 10");
-            foreach (var comando in new[] { "tap Continuar", "select Guincho 200 km", "select NÃO", "select Vidros, faróis e lanternas", "select 7 dias" })
+            foreach (var comando in passos)
+                app.Phone.Do(comando);
+            var tela = app.SemServidor("select 7 dias", "wait 16");
+            Assert.Contains("Salvando sua customização.", tela);
+            Assert.DoesNotContain("Recebemos sua cotação", tela);
+            app.Phone.Do("tap AVISE-ME QUANDO ESTIVER PRONTO");
+
+            Assert.StartsWith("=== CustomizarCoberturaPage", app.Phone.Do("tap CUSTOMIZAR"));
+            foreach (var comando in passos.Append("select 7 dias"))
                 app.Phone.Do(comando);
             EsperarPor("VER RESULTADOS");
-            var tela = app.Phone.Do("tap VER RESULTADOS");
+            tela = app.Phone.Do("tap VER RESULTADOS");
 
             Assert.StartsWith("=== ResultadoCotacao \"Resultados\"", tela);
             Assert.Contains("Encontramos as 5 cotações para seu perfil.", tela);
