@@ -50,6 +50,11 @@ namespace SeguroApp.Tests.Jobs
                 "type \"CPF ou CNPJ\" 12345678909", "tap Próximo", "type \"Telefone\" 11999998888" })
                 app.Phone.Do(comando);
 
+            // A send that fails keeps the last step open and says nothing of success.
+            var falhou = app.SemServidor("tap Enviar");
+            Assert.StartsWith("=== TelefoneAtendimento", falhou);
+            Assert.DoesNotContain("Atendimento Aberto com Sucesso", falhou);
+
             var enviado = app.Phone.Do("tap Enviar");
             app.Phone.Do("answer Ok");
 

@@ -100,7 +100,7 @@ namespace SeguroApp.ViewModels.Pages
         }
 
         /// <summary>
-        /// Sends the request. Failures are logged and never rethrown or shown to the user.
+        /// Sends the request. Failures are logged and rethrown, so the caller does not report success.
         /// </summary>
         internal async Task EnviarAtendimento()
         {
@@ -126,6 +126,7 @@ namespace SeguroApp.ViewModels.Pages
                 // Also logs the request payload. The payload stays null if the failure happened
                 // while building it.
                 DependencyService.Get<Services.Interfaces.IErrorService>(DependencyFetchTarget.GlobalInstance).TrackError(Newtonsoft.Json.JsonConvert.SerializeObject(atendimento));
+                throw;
             }
         }        
     }
