@@ -230,6 +230,12 @@ namespace PerfilApi.Domain.Entities
                 this.DadosCompra.PerfilId = id;
                 this.DadosCompra.Chave = chave;
             }
+
+            if (this.CupomDesconto != null)
+            {
+                this.CupomDesconto.PerfilId = id;
+                this.CupomDesconto.Chave = chave;
+            }
         }
     }
 }
