@@ -211,10 +211,6 @@ namespace SeguroApp.ViewModels
 
         bool CheckClock()
         {
-            // DataValidade also moves back one second on each tick, so the remaining time shown
-            // drops by about two seconds per second.
-            DataValidade = DataValidade.AddSeconds(-1);
-
             Device.BeginInvokeOnMainThread(() =>
             {
                 var diferenca = DataValidade - Clock.UtcNow();
